@@ -43,7 +43,7 @@ namespace DorvoTec
 		//****************************************************************//
 		
 		//次の特定の時間を取得する
-		public static System.DateTime GetNextTime(int hour, int min, int sec) {
+		public static System.DateTime GetNextTime(int hour, int min = 0, int sec = 0) {
 			// Uses local time. If the given time is still ahead today it is returned, otherwise
 			// the same time tomorrow. At 10:00, asking for 09:00 gives 09:00 tomorrow.
 			System.DateTime now = System.DateTime.Now;

@@ -1,0 +1,143 @@
+// The start: does the Unity player's part. It holds the build list, loads the first scene, runs
+// frames and reads typed lines (from its arguments, else standard input) that stand in for the
+// touch screen. README.md lists the commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static class BuildList
+{
+	/// <summary>The scene the player loads first.</summary>
+	public const string First = "Empty";
+
+	/// <summary>Each scene of the build and the scripts its root objects carry.</summary>
+	public static void Register()
+	{
+		Engine.BuildList.Clear();
+		if (!Engine.ScriptAssemblies.Contains(typeof(EmptyScene).Assembly)) Engine.ScriptAssemblies.Add(typeof(EmptyScene).Assembly);
+		Engine.BuildList["Empty"] = new[] { new SceneRoot("Empty", "EmptyScene") };
+		Engine.BuildList["Loading"] = new[] { new SceneRoot("Loading", "MainSceneHandler") };
+	}
+}
+
+public static class Player
+{
+	/// <summary>Game time that runs after each input, so that what it starts can show.</summary>
+	public const float SettleTime = 0.5f;
+
+	public static void Start(string scene = null)
+	{
+		BuildList.Register();
+		Engine.Start(scene ?? BuildList.First);
+		Engine.Run(1f);
+	}
+
+	/// <summary>Carries out one typed line and returns what it prints.</summary>
+	public static string Command(string line)
+	{
+		var parts = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		if (parts.Length == 0 || parts[0].StartsWith("#")) return "";
+		switch (parts[0])
+		{
+			case "wait":
+				Engine.Run(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
+				return "";
+			case "back":
+				Input.Press(KeyCode.Escape);
+				Engine.Run(SettleTime);
+				return "";
+			case "pause":
+			case "resume":
+				Engine.SendToAll("OnApplicationPause", parts[0] == "pause");
+				Engine.Run(SettleTime);
+				return "";
+			case "screen":
+				return Screen();
+			case "quit":
+				Quit();
+				return "";
+			default:
+				return "unknown command: " + parts[0];
+		}
+	}
+
+	public static void Quit()
+	{
+		Engine.SendToAll("OnApplicationQuit");
+		PlayerPrefs.Save();
+		Application.Quit();
+	}
+
+	/// <summary>The scene, and every active object with its scripts, text and sprite name.</summary>
+	public static string Screen()
+	{
+		var sb = new StringBuilder();
+		sb.AppendLine("scene: " + Application.loadedLevelName);
+		foreach (var root in Engine.AllObjects().Where(g => g.transform.parent == null).ToList())
+			Describe(root.transform, 0, sb);
+		return sb.ToString();
+	}
+
+	static void Describe(Transform t, int depth, StringBuilder sb)
+	{
+		if (!t.gameObject.activeSelf) return;
+		sb.Append(new string(' ', depth * 2)).Append(t.name);
+		var scripts = t.gameObject.GetComponents<MonoBehaviour>().Select(c => c.GetType().Name).ToList();
+		if (scripts.Count > 0) sb.Append(" [").Append(string.Join(", ", scripts)).Append("]");
+		foreach (var c in t.gameObject.GetComponents<Component>())
+		{
+			var text = Member(c, "text");
+			if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text).Append("\"");
+			var sprite = Member(c, "spriteName");
+			if (!string.IsNullOrEmpty(sprite)) sb.Append(" <").Append(sprite).Append(">");
+		}
+		sb.AppendLine();
+		foreach (Transform child in t) Describe(child, depth + 1, sb);
+	}
+
+	static string Member(object o, string name)
+	{
+		var p = o.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+		if (p != null && p.PropertyType == typeof(string)) return (string)p.GetValue(o);
+		var f = o.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance);
+		return f != null && f.FieldType == typeof(string) ? (string)f.GetValue(o) : null;
+	}
+}
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		string scene = null;
+		var lines = new List<string>();
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+			else lines.Add(args[i]);
+		}
+		Player.Start(scene);
+		IEnumerable<string> input = lines.Count > 0 ? lines : ReadLines(Console.In);
+		foreach (var line in input)
+		{
+			if (Engine.QuitRequested) break;
+			Console.WriteLine("> " + line);
+			var output = Player.Command(line);
+			if (output.Length > 0) Console.Write(output.EndsWith("\n") ? output : output + "\n");
+		}
+		if (!Engine.QuitRequested) Player.Quit();
+		return 0;
+	}
+
+	static IEnumerable<string> ReadLines(TextReader reader)
+	{
+		string line;
+		while ((line = reader.ReadLine()) != null) yield return line;
+	}
+}
