@@ -48,6 +48,11 @@ public static class Player
 			case "wait":
 				Engine.Run(parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 1f);
 				return "";
+			case "tap":
+				if (parts.Length < 2 || !parts[1].Contains(".")) return "usage: tap Handler.Method [path]";
+				var said = Tap(parts[1].Substring(0, parts[1].LastIndexOf('.')), parts[1].Substring(parts[1].LastIndexOf('.') + 1), parts.Length > 2 ? parts[2] : null);
+				Engine.Run(SettleTime);
+				return said;
 			case "back":
 				Input.Press(KeyCode.Escape);
 				Engine.Run(SettleTime);
@@ -65,6 +70,43 @@ public static class Player
 			default:
 				return "unknown command: " + parts[0];
 		}
+	}
+
+	/// <summary>Presses a tk2d button wired to the method of the live handler. The item is the one
+	/// at the path below the handler's object (by default a child named after the method), made
+	/// blank if absent; an inactive item, or one whose colliders are all off, takes no press.</summary>
+	public static string Tap(string handler, string method, string path)
+	{
+		var target = Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MonoBehaviour>())
+			.LastOrDefault(c => c.GetType().Name == handler);
+		if (target == null) return "no live " + handler;
+		var t = target.transform;
+		foreach (var part in (path ?? method).Split('/'))
+		{
+			Transform next = null;
+			foreach (Transform child in t) if (child.name == part) { next = child; break; }
+			if (next == null)
+			{
+				next = new GameObject(part).transform;
+				next.SetParent(t, false);
+			}
+			t = next;
+		}
+		var item = t.GetComponent<tk2dUIItem>() ?? t.gameObject.AddComponent<tk2dUIItem>();
+		if (!item.CanClick()) return path + " takes no press";
+		var wiring = new[] { item.SendMessageOnDownMethodName, item.SendMessageOnUpMethodName, item.SendMessageOnClickMethodName, item.SendMessageOnReleaseMethodName };
+		var oldTarget = item.sendMessageTarget;
+		item.sendMessageTarget = target.gameObject;
+		item.SendMessageOnDownMethodName = item.SendMessageOnUpMethodName = item.SendMessageOnReleaseMethodName = "";
+		item.SendMessageOnClickMethodName = method;
+		item.SimulateClick();
+		if (item != null)
+		{
+			item.sendMessageTarget = oldTarget;
+			item.SendMessageOnDownMethodName = wiring[0]; item.SendMessageOnUpMethodName = wiring[1];
+			item.SendMessageOnClickMethodName = wiring[2]; item.SendMessageOnReleaseMethodName = wiring[3];
+		}
+		return "";
 	}
 
 	public static void Quit()

@@ -36,6 +36,8 @@ namespace UnityEngine.StandIn
 		public static SystemLanguage Language = SystemLanguage.English;
 		/// <summary>Runs once a frame after the scripts' Update, as a tween engine's own updater does.</summary>
 		public static event Action OnFrame;
+		/// <summary>Raised by Reset, for the stand-ins that keep state of their own.</summary>
+		public static event Action Resetting;
 		/// <summary>The label of the GUI button that the host presses in the next frame.</summary>
 		public static string PressedGuiButton;
 
@@ -53,7 +55,8 @@ namespace UnityEngine.StandIn
 		{
 			foreach (var r in roots.ToList()) Destroy(r, true);
 			roots.Clear(); coroutines.Clear(); invocations.Clear(); prefabs.Clear(); Errors.Clear();
-			OnFrame = null; pendingLevel = null; LoadedScene = null; QuitRequested = false; PressedGuiButton = null;
+			Resetting?.Invoke();
+			pendingLevel = null; LoadedScene = null; QuitRequested = false; PressedGuiButton = null;
 			Time.Reset(); Input.Reset(); PlayerPrefs.Unload();
 			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork; Language = SystemLanguage.English;
 		}

@@ -1,0 +1,83 @@
+// Stand-in for the Facebook SDK (Facebook.Unity): sign-in answers with a local user whose id is the
+// setting FACEBOOK_USER_ID ("local-user" when unset; an empty value makes the sign-in fail). The
+// Graph API answers "me" with that user's profile.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+	public delegate void InitDelegate();
+	public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+	public interface IResult
+	{
+		string Error { get; }
+		string RawResult { get; }
+		bool Cancelled { get; }
+	}
+	public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+	public interface IGraphResult : IResult { }
+
+	public enum HttpMethod { GET, POST, DELETE }
+
+	public class AccessToken
+	{
+		public static AccessToken CurrentAccessToken { get; internal set; }
+		public string UserId { get; private set; }
+		public string TokenString { get; private set; }
+		internal AccessToken(string userId) { UserId = userId; TokenString = "fb:" + userId; }
+	}
+
+	class Result : ILoginResult, IGraphResult
+	{
+		public string Error { get; set; }
+		public string RawResult { get; set; }
+		public bool Cancelled { get; set; }
+		public AccessToken AccessToken { get; set; }
+	}
+
+	public static class FB
+	{
+		public static bool IsInitialized { get; private set; }
+		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
+
+		static FB() { UnityEngine.StandIn.Engine.Resetting += () => { IsInitialized = false; AccessToken.CurrentAccessToken = null; }; }
+
+		static string UserSetting
+		{
+			get { var id = Environment.GetEnvironmentVariable("FACEBOOK_USER_ID"); return id == null ? "local-user" : id.Trim(); }
+		}
+
+		public static void Init(InitDelegate onInitComplete)
+		{
+			IsInitialized = true;
+			if (onInitComplete != null) onInitComplete();
+		}
+
+		public static void ActivateApp() { Debug.Log("FB.ActivateApp"); }
+
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+		{
+			var result = new Result();
+			var id = UserSetting;
+			if (id.Length == 0) result.Error = "The sign-in failed.";
+			else result.AccessToken = AccessToken.CurrentAccessToken = new AccessToken(id);
+			result.RawResult = result.Error == null ? "{\"user_id\":\"" + id + "\"}" : "";
+			if (callback != null) callback(result);
+		}
+
+		public static void LogOut() { AccessToken.CurrentAccessToken = null; }
+
+		/// <summary>Answers "me" for the signed-in user; other queries and a signed-out user get an error.</summary>
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
+		{
+			var result = new Result();
+			if (!IsLoggedIn) result.Error = "Not signed in.";
+			else if (!query.StartsWith("me")) result.Error = "Unsupported query: " + query;
+			else result.RawResult = "{\"id\":\"" + AccessToken.CurrentAccessToken.UserId + "\",\"first_name\":\"Local\",\"last_name\":\"Player\","
+				+ "\"picture\":{\"data\":{\"is_silhouette\":true,\"url\":\"\"}}}";
+			if (callback != null) callback(result);
+		}
+	}
+}

@@ -1,0 +1,171 @@
+// Stand-in for the Firebase SDK (App, Analytics, Messaging, Auth, Storage). Auth signs in the
+// Facebook stand-in's user; Storage keeps files in a local folder, the setting
+// FIREBASE_STORAGE_PATH (by default "cloud" under Application.persistentDataPath), with the size
+// limit and the "object not found" error its callers check; analytics and messaging only record.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using UnityEngine;
+
+namespace Firebase
+{
+	public class FirebaseApp : IDisposable
+	{
+		static FirebaseApp instance;
+		public static FirebaseApp DefaultInstance { get { return instance ?? (instance = new FirebaseApp()); } }
+		public void Dispose() { instance = null; }
+	}
+}
+
+namespace Firebase.Analytics
+{
+	public class Parameter
+	{
+		public readonly string Name, Value;
+		public Parameter(string name, string value) { Name = name; Value = value; }
+	}
+
+	public static class FirebaseAnalytics
+	{
+		public static readonly Dictionary<string, string> UserProperties = new Dictionary<string, string>();
+		public static void SetUserProperty(string name, string property) { UserProperties[name] = property; }
+		public static void LogEvent(string name, params Parameter[] parameters)
+		{
+			var text = name;
+			foreach (var p in parameters) text += " " + p.Name + "=" + p.Value;
+			Debug.Log("Analytics " + text);
+		}
+	}
+}
+
+namespace Firebase.Messaging
+{
+	public class TokenReceivedEventArgs : EventArgs
+	{
+		public string Token { get; private set; }
+		public TokenReceivedEventArgs(string token) { Token = token; }
+	}
+
+	/// <summary>No push service is reached, so no token arrives.</summary>
+	public static class FirebaseMessaging
+	{
+		public static event EventHandler<TokenReceivedEventArgs> TokenReceived;
+		internal static bool HasListeners { get { return TokenReceived != null; } }
+	}
+}
+
+namespace Firebase.Auth
+{
+	public class Credential
+	{
+		internal readonly string token;
+		internal Credential(string token) { this.token = token; }
+	}
+
+	public static class FacebookAuthProvider
+	{
+		public static Credential GetCredential(string accessToken) { return new Credential(accessToken); }
+	}
+
+	public class FirebaseUser
+	{
+		public string UserId { get; private set; }
+		internal FirebaseUser(string id) { UserId = id; }
+	}
+
+	public class FirebaseAuth
+	{
+		static FirebaseAuth instance;
+		public static FirebaseAuth DefaultInstance { get { return instance ?? (instance = new FirebaseAuth()); } }
+		public FirebaseUser CurrentUser { get; private set; }
+
+		/// <summary>A Facebook token ("fb:" and the user's id) signs in the user "fb-" plus that id.</summary>
+		public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential)
+		{
+			if (credential == null || credential.token == null || !credential.token.StartsWith("fb:") || credential.token.Length == 3)
+				return Task.FromException<FirebaseUser>(new FirebaseException(-1, "The credential is not valid."));
+			CurrentUser = new FirebaseUser("fb-" + credential.token.Substring(3));
+			return Task.FromResult(CurrentUser);
+		}
+
+		public void SignOut() { CurrentUser = null; }
+	}
+
+	public class FirebaseException : Exception
+	{
+		public int ErrorCode { get; private set; }
+		public FirebaseException(int code, string message) : base(message) { ErrorCode = code; }
+	}
+}
+
+namespace Firebase.Storage
+{
+	public class StorageException : Exception
+	{
+		public const int ErrorUnknown = -13000;
+		public const int ErrorObjectNotFound = -13010;
+		public int ErrorCode { get; private set; }
+		public StorageException(int code, string message) : base(message) { ErrorCode = code; }
+	}
+
+	public class StorageMetadata
+	{
+		public string Path { get; internal set; }
+		public long SizeBytes { get; internal set; }
+	}
+
+	public class FirebaseStorage
+	{
+		static FirebaseStorage instance;
+		public static FirebaseStorage DefaultInstance { get { return instance ?? (instance = new FirebaseStorage()); } }
+
+		static string Folder
+		{
+			get
+			{
+				var f = Environment.GetEnvironmentVariable("FIREBASE_STORAGE_PATH");
+				return string.IsNullOrEmpty(f) ? System.IO.Path.Combine(Application.persistentDataPath, "cloud") : f;
+			}
+		}
+
+		/// <summary>"gs://bucket" is the folder of that bucket.</summary>
+		public StorageReference GetReferenceFromUrl(string url)
+		{
+			var bucket = url.StartsWith("gs://") ? url.Substring(5).Trim('/') : url;
+			return new StorageReference(bucket, "");
+		}
+		internal static string PathOf(string bucket, string path) { return System.IO.Path.Combine(Folder, bucket, path); }
+	}
+
+	public class StorageReference
+	{
+		readonly string bucket, path;
+		internal StorageReference(string bucket, string path) { this.bucket = bucket; this.path = path; }
+		public string Path { get { return "/" + path; } }
+
+		public StorageReference Child(string pathString)
+		{
+			return new StorageReference(bucket, (path.Length == 0 ? "" : path + "/") + pathString.Trim('/'));
+		}
+
+		public Task<StorageMetadata> PutBytesAsync(byte[] bytes)
+		{
+			var file = FirebaseStorage.PathOf(bucket, path);
+			Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+			File.WriteAllBytes(file, bytes);
+			return Task.FromResult(new StorageMetadata { Path = path, SizeBytes = bytes.Length });
+		}
+
+		public Task<byte[]> GetBytesAsync(long maxDownloadSizeBytes)
+		{
+			var file = FirebaseStorage.PathOf(bucket, path);
+			if (!File.Exists(file))
+				return Task.FromException<byte[]>(new StorageException(StorageException.ErrorObjectNotFound, "Object does not exist at location."));
+			var bytes = File.ReadAllBytes(file);
+			if (bytes.Length > maxDownloadSizeBytes)
+				return Task.FromException<byte[]>(new StorageException(StorageException.ErrorUnknown, "The object is larger than the maximum download size."));
+			return Task.FromResult(bytes);
+		}
+	}
+}
