@@ -74,12 +74,14 @@ public static class Player
 
 	/// <summary>Presses a tk2d button wired to the method of the live handler. The item is the one
 	/// at the path below the handler's object (by default a child named after the method), made
-	/// blank if absent; an inactive item, or one whose colliders are all off, takes no press.</summary>
+	/// blank if absent; an inactive item, one whose colliders are all off, or a locked screen
+	/// takes no press.</summary>
 	public static string Tap(string handler, string method, string path)
 	{
 		var target = Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MonoBehaviour>())
 			.LastOrDefault(c => c.GetType().Name == handler);
 		if (target == null) return "no live " + handler;
+		if (Scene.IsLocked) return "the screen is locked: the press is blocked";
 		var t = target.transform;
 		foreach (var part in (path ?? method).Split('/'))
 		{
@@ -120,7 +122,9 @@ public static class Player
 	public static string Screen()
 	{
 		var sb = new StringBuilder();
-		sb.AppendLine("scene: " + Application.loadedLevelName);
+		sb.AppendLine("scene: " + Application.loadedLevelName + (Scene.CurrentScene() != "" ? " (" + Scene.CurrentScene() + ")" : "") + (Scene.IsLocked ? ", locked" : ""));
+		sb.AppendLine("popups: " + string.Join(", ", Scene.OpenPopups()) + (Scene.QueuedPopups().Length > 0 ? " (queued: " + string.Join(", ", Scene.QueuedPopups()) + ")" : ""));
+		sb.AppendLine("overlays: " + string.Join(", ", Scene.Overlays()));
 		foreach (var root in Engine.AllObjects().Where(g => g.transform.parent == null).ToList())
 			Describe(root.transform, 0, sb);
 		return sb.ToString();

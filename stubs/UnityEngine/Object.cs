@@ -38,7 +38,14 @@ namespace UnityEngine
 		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original); }
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original); }
-		public static T FindObjectOfType<T>() where T : Object { return Engine.AllObjects().SelectMany(g => g.components).OfType<T>().FirstOrDefault(); }
+		/// <summary>Active objects only, as in Unity.</summary>
+		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>(false).FirstOrDefault(); }
+		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType<T>(false); }
+		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+		{
+			return Engine.AllObjects().Where(g => includeInactive || g.activeInHierarchy)
+				.SelectMany(g => g.components.Where(c => !c.destroyed && (includeInactive || !(c is Behaviour) || ((Behaviour)c).enabled)).Cast<Object>().Prepend(g)).OfType<T>().ToArray();
+		}
 	}
 
 	public sealed class GameObject : Object
@@ -100,6 +107,7 @@ namespace UnityEngine
 		}
 		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }

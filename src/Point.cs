@@ -1,0 +1,13 @@
+/// <summary>A cell of the board grid.</summary>
+public struct Point
+{
+	public int x, y;
+
+	public Point(int x, int y)
+	{
+		this.x = x;
+		this.y = y;
+	}
+
+	public override string ToString() { return string.Format("({0}, {1})", x, y); }
+}
