@@ -23,6 +23,8 @@ public static class BuildList
 		if (!Engine.ScriptAssemblies.Contains(typeof(EmptyScene).Assembly)) Engine.ScriptAssemblies.Add(typeof(EmptyScene).Assembly);
 		Engine.BuildList["Empty"] = new[] { new SceneRoot("Empty", "EmptyScene") };
 		Engine.BuildList["Loading"] = new[] { new SceneRoot("Loading", "MainSceneHandler") };
+		Engine.BuildList["Loading_Splash"] = new[] { new SceneRoot("Loading_Splash") };
+		Engine.BuildList["MainScene"] = new[] { new SceneRoot("MainScene", "MainSceneHandler") };
 	}
 }
 

@@ -35,7 +35,9 @@ public class StartTests : PlayerTest
 	[Fact]
 	public void FirstSceneLeadsThroughEmptySceneToLoading()
 	{
-		Player.Start();
+		Engine.Start(BuildList.First);
+		Assert.Equal("Empty", Application.loadedLevelName);
+		Engine.Frame();
 		Assert.Equal("Loading", Application.loadedLevelName);
 		Assert.Null(GameObject.Find("Empty"));
 		Assert.Contains("scene: Loading", Player.Command("screen"));
