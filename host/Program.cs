@@ -25,6 +25,7 @@ public static class BuildList
 		Engine.BuildList["Loading"] = new[] { new SceneRoot("Loading", "MainSceneHandler") };
 		Engine.BuildList["Loading_Splash"] = new[] { new SceneRoot("Loading_Splash") };
 		Engine.BuildList["MainScene"] = new[] { new SceneRoot("MainScene", "MainSceneHandler") };
+		Engine.BuildList["WeekdaysQuestScene"] = new[] { new SceneRoot("WeekdaysQuestScene", "WeekdaysQuestSceneHandler") };
 	}
 }
 
@@ -74,14 +75,21 @@ public static class Player
 		}
 	}
 
-	/// <summary>Presses a tk2d button wired to the method of the live handler. The item is the one
+	/// <summary>Presses a tk2d button wired to the method of the live handler (the last made, or
+	/// with "Handler@object" the one on that object). The item is the one
 	/// at the path below the handler's object (by default a child named after the method), made
 	/// blank if absent; an inactive item, one whose colliders are all off, or a locked screen
 	/// takes no press.</summary>
 	public static string Tap(string handler, string method, string path)
 	{
-		var target = Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MonoBehaviour>())
-			.LastOrDefault(c => c.GetType().Name == handler);
+		string objectName = null;
+		if (handler.Contains("@"))
+		{
+			objectName = handler.Substring(handler.IndexOf('@') + 1);
+			handler = handler.Substring(0, handler.IndexOf('@'));
+		}
+		var target = Engine.AllObjects().Where(g => g.activeInHierarchy && (objectName == null || g.name == objectName))
+			.SelectMany(g => g.GetComponents<MonoBehaviour>()).LastOrDefault(c => c.GetType().Name == handler);
 		if (target == null) return "no live " + handler;
 		if (Scene.IsLocked) return "the screen is locked: the press is blocked";
 		var t = target.transform;

@@ -6,10 +6,10 @@ using System.Collections;
 /// </summary>
 public enum JEWELBOX_TYPE: int
 {
-	CLUB = 0,
-	BRONZE = 1,
-	SILVER = 2,
-	GOLD = 3
+	DEFAULT = 0,
+	SILVER = 1,
+	GOLD = 2,
+	PLATINUM = 3
 }
 
 public class JewelBox : BMRecycler
@@ -30,7 +30,7 @@ public class JewelBox : BMRecycler
 	};
 
 	/// <summary>
-	/// Returns the box to its idle state. The opened sprite is the same name plus "_open". CLUB is
+	/// Returns the box to its idle state. The opened sprite is the same name plus "_open". DEFAULT is
 	/// drawn at scale 1 and every other type at 0.65.
 	/// </summary>
 	public void Init(JEWELBOX_TYPE type)
@@ -43,7 +43,7 @@ public class JewelBox : BMRecycler
 		openingBox.spriteName	= boxSprites[(int)type];
 		openedBox.spriteName	= boxSprites[(int)type] + "_open";
 		
-		if (type == JEWELBOX_TYPE.CLUB) {
+		if (type == JEWELBOX_TYPE.DEFAULT) {
 			idleBox.scale		= Vector3.one;
 			openingBox.scale	= Vector3.one;
 			openedBox.scale		= Vector3.one;

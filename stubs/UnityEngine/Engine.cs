@@ -248,7 +248,8 @@ namespace UnityEngine.StandIn
 			if (mb.enabledFlag && !mb.destroyed && mb.go.activeInHierarchy) Call(mb, "OnEnable");
 		}
 
-		// The placeholder rule: unset serialized references get blank objects named after the field.
+		// The placeholder rule: unset serialized references get blank objects named after the field;
+		// arrays and lists of engine objects get PlaceholderCount of them, other collections none.
 		static void Fill(object target, int depth)
 		{
 			var owner = target as Component;
@@ -270,7 +271,14 @@ namespace UnityEngine.StandIn
 						for (int i = 0; i < arr.Length; i++) arr.SetValue(Blank(et, f.Name + i, owner, depth), i);
 						f.SetValue(target, arr);
 					}
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && v == null) f.SetValue(target, Activator.CreateInstance(ft));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && v == null)
+					{
+						var list = (System.Collections.IList)Activator.CreateInstance(ft);
+						var et = ft.GetGenericArguments()[0];
+						if (typeof(Object).IsAssignableFrom(et) && owner != null && depth < PlaceholderDepth)
+							for (int i = 0; i < PlaceholderCount; i++) list.Add(Blank(et, f.Name + i, owner, depth));
+						f.SetValue(target, list);
+					}
 					else if (ft == typeof(string) && v == null) f.SetValue(target, "");
 					else if (v == null && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null && depth < PlaceholderDepth)
 					{

@@ -1,0 +1,14 @@
+/// <summary>What the reward popup grants.</summary>
+public enum REWARD_ITEM_TYPE
+{
+	HAMMER,
+	HONEY_BRUSH,
+	HONEY_STICK,
+	MAGIC_WAND,
+	CHANGE_LOLLIPOP,
+	MYSTIC_POWDER,
+	COIN,
+	RAINBOW,
+	EXTRA_MOVE,
+	BOMB_LOLLIPOP
+}

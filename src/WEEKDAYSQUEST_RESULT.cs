@@ -1,0 +1,5 @@
+public enum WEEKDAYSQUEST_RESULT
+{
+	CLOSE,
+	PLAY
+}

@@ -1,0 +1,5 @@
+public enum WEEKEND_QUEST_ALERT_RESULT
+{
+	CLOSE,
+	CONTINUE
+}
