@@ -20,12 +20,46 @@ public static class BuildList
 	public static void Register()
 	{
 		Engine.BuildList.Clear();
+		Engine.PrefabValues.Clear();
+		// The quest popups show their quest's rewards.
+		Engine.PrefabValues["WeekdaysQuestPopup"] = g => Entries(g, "WeekdaysQuestPopupHandler", "rewardItems", 3);
+		Engine.PrefabValues["WeekendQuestAlertPopup"] = g => Entries(g, "WeekendQuestAlertPopupHandler", "rewardItems", 2);
 		if (!Engine.ScriptAssemblies.Contains(typeof(EmptyScene).Assembly)) Engine.ScriptAssemblies.Add(typeof(EmptyScene).Assembly);
 		Engine.BuildList["Empty"] = new[] { new SceneRoot("Empty", "EmptyScene") };
 		Engine.BuildList["Loading"] = new[] { new SceneRoot("Loading", "MainSceneHandler") };
 		Engine.BuildList["Loading_Splash"] = new[] { new SceneRoot("Loading_Splash") };
 		Engine.BuildList["MainScene"] = new[] { new SceneRoot("MainScene", "MainSceneHandler") };
+		Engine.BuildList["WorldScene"] = new[] { new SceneRoot("WorldScene", "WorldSceneHandler") { Setup = WorldSceneValues } };
 		Engine.BuildList["WeekdaysQuestScene"] = new[] { new SceneRoot("WeekdaysQuestScene", "WeekdaysQuestSceneHandler") };
+	}
+
+	/// <summary>Gives a serialized array or list of a prefab's or scene's script as many entries as
+	/// the prefab holds: placeholders past that are removed, and missing ones made.</summary>
+	public static void Entries(GameObject root, string script, string field, int count)
+	{
+		var component = root.GetComponentsInChildren<MonoBehaviour>(true).First(c => c.GetType().Name == script);
+		var f = component.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+		var type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+		var entries = ((System.Collections.IEnumerable)f.GetValue(component)).Cast<UnityEngine.Object>().ToList();
+		foreach (var extra in entries.Skip(count))
+			UnityEngine.Object.DestroyImmediate(extra is Component ? ((Component)extra).gameObject : extra);
+		entries = entries.Take(count).ToList();
+		while (entries.Count < count) entries.Add(Engine.Placeholder(type, field + entries.Count, component));
+		var list = f.FieldType.IsArray ? Array.CreateInstance(type, count) : (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+		for (int i = 0; i < count; i++)
+		{
+			if (list is Array) list[i] = entries[i];
+			else list.Add(entries[i]);
+		}
+		f.SetValue(component, list);
+	}
+
+	/// <summary>The world map holds one map section per theme, each with its theme index.</summary>
+	static void WorldSceneValues(GameObject root)
+	{
+		Entries(root, "WorldSceneHandler", "themeObjs", 25);
+		var sections = root.GetComponentsInChildren<WorldMapTheme>(true);
+		for (int i = 0; i < sections.Length; i++) sections[i].themeIndex = i;
 	}
 }
 
@@ -76,9 +110,9 @@ public static class Player
 	}
 
 	/// <summary>Presses a tk2d button wired to the method of the live handler (the last made, or
-	/// with "Handler@object" the one on that object). The item is the one
-	/// at the path below the handler's object (by default a child named after the method), made
-	/// blank if absent; an inactive item, one whose colliders are all off, or a locked screen
+	/// with "Handler@X" the one on the object named X, or with a text mesh below it reading X).
+	/// The item is the one on the object at the path below the handler's (by default the handler's
+	/// own object), made blank if absent; an inactive item, one whose colliders are all off, or a locked screen
 	/// takes no press.</summary>
 	public static string Tap(string handler, string method, string path)
 	{
@@ -88,12 +122,12 @@ public static class Player
 			objectName = handler.Substring(handler.IndexOf('@') + 1);
 			handler = handler.Substring(0, handler.IndexOf('@'));
 		}
-		var target = Engine.AllObjects().Where(g => g.activeInHierarchy && (objectName == null || g.name == objectName))
+		var target = Engine.AllObjects().Where(g => g.activeInHierarchy && (objectName == null || g.name == objectName || Shows(g, objectName)))
 			.SelectMany(g => g.GetComponents<MonoBehaviour>()).LastOrDefault(c => c.GetType().Name == handler);
 		if (target == null) return "no live " + handler;
 		if (Scene.IsLocked) return "the screen is locked: the press is blocked";
 		var t = target.transform;
-		foreach (var part in (path ?? method).Split('/'))
+		foreach (var part in (path ?? "").Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
 		{
 			Transform next = null;
 			foreach (Transform child in t) if (child.name == part) { next = child; break; }
@@ -105,7 +139,7 @@ public static class Player
 			t = next;
 		}
 		var item = t.GetComponent<tk2dUIItem>() ?? t.gameObject.AddComponent<tk2dUIItem>();
-		if (!item.CanClick()) return path + " takes no press";
+		if (!item.CanClick()) return item.name + " takes no press";
 		var wiring = new[] { item.SendMessageOnDownMethodName, item.SendMessageOnUpMethodName, item.SendMessageOnClickMethodName, item.SendMessageOnReleaseMethodName };
 		var oldTarget = item.sendMessageTarget;
 		item.sendMessageTarget = target.gameObject;
@@ -119,6 +153,14 @@ public static class Player
 			item.SendMessageOnClickMethodName = wiring[2]; item.SendMessageOnReleaseMethodName = wiring[3];
 		}
 		return "";
+	}
+
+	// A text mesh directly below the object reads the text.
+	static bool Shows(GameObject g, string text)
+	{
+		foreach (Transform child in g.transform)
+			if (child.gameObject.activeSelf && child.gameObject.GetComponents<tk2dTextMesh>().Any(m => m.text == text)) return true;
+		return false;
 	}
 
 	public static void Quit()

@@ -23,11 +23,13 @@ namespace UnityEngine.StandIn
 	{
 		public const float FrameTime = 1f / 60f;
 		/// <summary>How many blank entries a serialized array of engine objects gets.</summary>
-		public const int PlaceholderCount = 30;
+		public const int PlaceholderCount = 12;
 		/// <summary>How deep placeholders are made inside placeholders.</summary>
 		const int PlaceholderDepth = 3;
 
 		public static readonly Dictionary<string, SceneRoot[]> BuildList = new Dictionary<string, SceneRoot[]>();
+		/// <summary>Values a prefab in Resources would hold, by the prefab's name, set when it is made.</summary>
+		public static readonly Dictionary<string, Action<GameObject>> PrefabValues = new Dictionary<string, Action<GameObject>>();
 		public static readonly List<Assembly> ScriptAssemblies = new List<Assembly>();
 		public static readonly List<string> Errors = new List<string>();
 		public static string LoadedScene { get; private set; }
@@ -155,8 +157,11 @@ namespace UnityEngine.StandIn
 			if (prefabs.TryGetValue(path, out p)) return p;
 			var name = path.Split('/').Last();
 			var script = FindScript(name) ?? FindScript(name + "Handler");
-			Func<GameObject> make = () => Build(name, script == null ? new Type[0] : new[] { script }, false);
+			Action<GameObject> values;
+			PrefabValues.TryGetValue(name, out values);
+			Func<GameObject> make = () => { var g = Build(name, script == null ? new Type[0] : new[] { script }, false); values?.Invoke(g); return g; };
 			p = Build(name, script == null ? new Type[0] : new[] { script }, true);
+			values?.Invoke(p);
 			p.activeSelfFlag = true;
 			p.prefabFactory = make;
 			return prefabs[path] = p;
@@ -230,7 +235,7 @@ namespace UnityEngine.StandIn
 		{
 			if (!typeof(Component).IsAssignableFrom(type) || (type.IsAbstract && Concrete(type) == type)) return null;
 			var c = AddComponent(go, type, false);
-			Fill(c, PlaceholderDepth);
+			Fill(c, 1);
 			if (c is MonoBehaviour && go.activeInHierarchy) Wake((MonoBehaviour)c);
 			return c;
 		}
@@ -263,6 +268,13 @@ namespace UnityEngine.StandIn
 					{
 						if ((Object)v == null && owner != null && depth < PlaceholderDepth) f.SetValue(target, Blank(ft, f.Name, owner, depth));
 					}
+					else if (ft.IsArray && v != null && typeof(Object).IsAssignableFrom(ft.GetElementType()) && owner != null && depth < PlaceholderDepth)
+					{
+						// An array made in code, its entries left for the scene to set.
+						var arr = (Array)v;
+						for (int i = 0; i < arr.Length; i++)
+							if ((Object)arr.GetValue(i) == null) arr.SetValue(Blank(ft.GetElementType(), f.Name + i, owner, depth), i);
+					}
 					else if (ft.IsArray && v == null)
 					{
 						var et = ft.GetElementType();
@@ -289,6 +301,9 @@ namespace UnityEngine.StandIn
 				}
 		}
 
+		/// <summary>A blank object of the type, named so, below the owner, as a scene's placeholder.</summary>
+		public static Object Placeholder(Type type, string name, Component owner) { return Blank(type, name, owner, 0); }
+
 		static Object Blank(Type type, string name, Component owner, int depth)
 		{
 			if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
@@ -298,6 +313,9 @@ namespace UnityEngine.StandIn
 				o.name = name;
 				return o;
 			}
+			// A collider sits on its owner's object, where a button needs it.
+			if (typeof(Collider).IsAssignableFrom(type) && !type.IsAbstract && owner != null)
+				return owner.gameObject.GetComponents<Collider>().FirstOrDefault(c => type.IsInstanceOfType(c)) ?? AddComponent(owner.gameObject, type, false);
 			var go = new GameObject(name, false) { placeholder = true };
 			go.transform.parentT = owner.transform;
 			owner.transform.children.Add(go.transform);
