@@ -23,6 +23,14 @@ public static class BuildList
 		Engine.PrefabValues.Clear();
 		// The quest popups show their quest's rewards.
 		Engine.PrefabValues["WeekdaysQuestPopup"] = g => Entries(g, "WeekdaysQuestPopupHandler", "rewardItems", 3);
+		// The store lists one item of each STOREITEM.
+		Engine.PrefabValues["StorePopup"] = g =>
+		{
+			var kinds = (STOREITEM[])Enum.GetValues(typeof(STOREITEM));
+			Entries(g, "StorePopupHandler", "storeItems", kinds.Length);
+			var items = g.GetComponent<StorePopupHandler>().storeItems;
+			for (int i = 0; i < kinds.Length; i++) items[i].storeItem = kinds[i];
+		};
 		Engine.PrefabValues["WeekendQuestAlertPopup"] = g => Entries(g, "WeekendQuestAlertPopupHandler", "rewardItems", 2);
 		if (!Engine.ScriptAssemblies.Contains(typeof(EmptyScene).Assembly)) Engine.ScriptAssemblies.Add(typeof(EmptyScene).Assembly);
 		Engine.BuildList["Empty"] = new[] { new SceneRoot("Empty", "EmptyScene") };

@@ -29,11 +29,13 @@ public static class Scene
 		public GameObject go;
 	}
 
-	/// <summary>Runs the transitions and reads the Back key.</summary>
+	/// <summary>Runs the transitions, opens the queued popups when the way is clear, and reads the
+	/// Back key.</summary>
 	class Runner : MonoBehaviour
 	{
 		void Update()
 		{
+			ShowQueued();
 			if (EnableAndroidEscapeEvent && Input.GetKeyDown(KeyCode.Escape) && !changing && showing == 0 && closing == 0)
 			{
 				var target = open.Count > 0 ? open[open.Count - 1].go : (currentHandler as Component)?.gameObject;

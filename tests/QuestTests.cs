@@ -58,3 +58,27 @@ public class QuestTests : PlayerTest
 		Assert.Equal("x 2", Find<RewardPopupHandler>().itemCountText.text);
 	}
 }
+
+public class WeekendQuestTests : WorldTest
+{
+	[Fact]
+	public void ClaimingAFinishedWeekendQuestAddsBothRewardsOnce()
+	{
+		var monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
+		PlayerPrefs.SetString("QuestHelper.Weekend", "{\"week\":\"" + monday.ToString("yyyyMMdd") + "\",\"questNumber\":1,\"collectCount\":5,\"totalCount\":35,\"rewardedCount\":0,\"shown\":true}");
+		QuestHelper.Init();
+		Assert.True(QuestHelper.HasReward());
+		var rewards = QuestHelper.GetEvent().quests[0].rewardItems;
+		Player.Start();
+		Scene.ShowPopup("WeekendQuestAlertPopup", WEEKEND_QUEST_ALERT_TYPE.QUEST_COMPLETE);
+		Engine.Run(1f);
+		Player.Command("tap WeekendQuestAlertPopupHandler.CoOnClickGet jewelBox/jewelBoxIdle");
+		Player.Command("tap WeekendQuestAlertPopupHandler.CoOnClickGet jewelBox/jewelBoxIdle");
+		Engine.Run(8f);
+		Assert.False(Scene.IsPopupOpen());
+		foreach (var r in rewards)
+			Assert.Equal(r.rewardCount, Wallet.GetItemCount(CalendarPopupHandler.GetRewardKey((CALENDAR_ITEM_TYPE)r.typeNumber)));
+		Assert.False(QuestHelper.HasReward());
+		Assert.False(QuestHelper.IsGetWeekendQuestAllReward());
+	}
+}
