@@ -79,12 +79,22 @@ public static class Player
 	public static void Start(string scene = null)
 	{
 		BuildList.Register();
-		Engine.Start(scene ?? BuildList.First);
-		Engine.Run(1f);
+		Engine.OnMainThread(() =>
+		{
+			Engine.Start(scene ?? BuildList.First);
+			Engine.Run(1f);
+		});
 	}
 
-	/// <summary>Carries out one typed line and returns what it prints.</summary>
+	/// <summary>Carries out one typed line, on the main thread, and returns what it prints.</summary>
 	public static string Command(string line)
+	{
+		string said = "";
+		Engine.OnMainThread(() => said = Execute(line));
+		return said;
+	}
+
+	static string Execute(string line)
 	{
 		var parts = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 		if (parts.Length == 0 || parts[0].StartsWith("#")) return "";
@@ -173,7 +183,7 @@ public static class Player
 
 	public static void Quit()
 	{
-		Engine.SendToAll("OnApplicationQuit");
+		Engine.OnMainThread(() => Engine.SendToAll("OnApplicationQuit"));
 		PlayerPrefs.Save();
 		Application.Quit();
 	}

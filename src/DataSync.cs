@@ -113,6 +113,7 @@ public static class DataSync
     public enum RESULT
     {
         SUCCESS,
+        OK = SUCCESS,
         FILE_NOT_FOUND,
         FAIL
     }

@@ -36,13 +36,13 @@ public abstract class WorldTest : PlayerTest
 		Engine.Run(5f);
 	}
 
-	/// <summary>Closes the popups in the way, as they come, until the named one is on top or
+	/// <summary>Closes the popups in the way with Back, as they come, until the named one is on top or
 	/// none has come for three seconds.</summary>
 	protected static void CloseUntil(string name)
 	{
 		for (int idle = 0; idle < 3 && Scene.CurrentPopup().name != name; )
 		{
-			if (Scene.IsPopupOpen()) { Scene.ClosePopup(Scene.CurrentPopup().name); idle = 0; }
+			if (Scene.IsPopupOpen()) { Player.Command("back"); idle = 0; }
 			else idle++;
 			Engine.Run(1f);
 		}

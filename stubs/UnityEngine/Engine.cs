@@ -6,6 +6,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading.Tasks;
 
 namespace UnityEngine.StandIn
 {
@@ -65,8 +67,40 @@ namespace UnityEngine.StandIn
 
 		public static void Start(string scene) { LoadLevel(scene); }
 
+		/// <summary>
+		/// Runs an action as the player's main thread: a task continuation that it or the frame
+		/// starts (ContinueWith without a scheduler) is queued to the main thread and runs there,
+		/// after the action, as a Unity plug-in's callbacks are handed back to the main thread.
+		/// </summary>
+		public static void OnMainThread(Action action) { MainThread.Instance.Run(action); }
+
+		sealed class MainThread : TaskScheduler
+		{
+			internal static readonly MainThread Instance = new MainThread();
+			readonly Queue<Task> tasks = new Queue<Task>();
+
+			internal void Run(Action action)
+			{
+				var task = new Task(action);
+				task.Start(this);
+				while (true)
+				{
+					Task next;
+					lock (tasks) { if (tasks.Count == 0) break; next = tasks.Dequeue(); }
+					TryExecuteTask(next);
+				}
+				if (task.IsFaulted) ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
+			}
+
+			protected override void QueueTask(Task task) { lock (tasks) tasks.Enqueue(task); }
+			protected override bool TryExecuteTaskInline(Task task, bool queued) { return false; }
+			protected override IEnumerable<Task> GetScheduledTasks() { lock (tasks) return tasks.ToArray(); }
+		}
+
 		/// <summary>Runs one frame of 1/60 s of game time.</summary>
-		public static void Frame()
+		public static void Frame() { OnMainThread(FrameBody); }
+
+		static void FrameBody()
 		{
 			Time.Advance(FrameTime);
 			foreach (var mb in Behaviours().ToList())
