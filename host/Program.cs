@@ -21,7 +21,14 @@ public static class BuildList
 	{
 		Engine.BuildList.Clear();
 		Engine.PrefabValues.Clear();
-		// The quest popups show their quest's rewards.
+		// Star rows hold three stars, the ready popup three boosters, the clear popup three
+		// buttons; the quest popups show their quest's rewards.
+		Engine.PrefabValues["PlayReadyPopup"] = g => { Entries(g, "PlayReadyPopupHandler", "items", 3); Entries(g, "PlayReadyPopupHandler", "stars", 3); };
+		Engine.PrefabValues["PlayOverlay"] = g => Entries(g, "ScoreProgress", "stars", 3);
+		Engine.PrefabValues["ClearPopup"] = g =>
+		{
+			foreach (var field in new[] { "stars", "rewards", "particles", "buttons" }) Entries(g, "ClearPopupHandler", field, 3);
+		};
 		Engine.PrefabValues["WeekdaysQuestPopup"] = g => Entries(g, "WeekdaysQuestPopupHandler", "rewardItems", 3);
 		// The store lists one item of each STOREITEM.
 		Engine.PrefabValues["StorePopup"] = g =>
@@ -38,6 +45,14 @@ public static class BuildList
 		Engine.BuildList["Loading_Splash"] = new[] { new SceneRoot("Loading_Splash") };
 		Engine.BuildList["MainScene"] = new[] { new SceneRoot("MainScene", "MainSceneHandler") };
 		Engine.BuildList["WorldScene"] = new[] { new SceneRoot("WorldScene", "WorldSceneHandler") { Setup = WorldSceneValues } };
+		// The play scene: one logical scene for map levels, one for the weekday quest, and the
+		// board, which both play on.
+		Action<GameObject> board = g => Field(g, "gmObject", Engine.FindRoot("GameManager"));
+		Engine.BuildList["PlayScene"] = new[] {
+			new SceneRoot("PlayScene", "PlaySceneHandler") { Setup = board },
+			new SceneRoot("WeekdaysQuestPlayScene", "WeekdaysQuestPlaySceneHandler") { Setup = board },
+			new SceneRoot("GameManager", "GameManager")
+		};
 		Engine.BuildList["WeekdaysQuestScene"] = new[] { new SceneRoot("WeekdaysQuestScene", "WeekdaysQuestSceneHandler") };
 	}
 
@@ -60,6 +75,16 @@ public static class BuildList
 			else list.Add(entries[i]);
 		}
 		f.SetValue(component, list);
+	}
+
+	/// <summary>Sets a serialized field of the root's script.</summary>
+	static void Field(GameObject root, string field, object value)
+	{
+		foreach (var c in root.GetComponents<MonoBehaviour>())
+		{
+			var f = c.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			if (f != null) f.SetValue(c, value);
+		}
 	}
 
 	/// <summary>The world map holds one map section per theme, each with its theme index.</summary>
@@ -108,6 +133,8 @@ public static class Player
 				var said = Tap(parts[1].Substring(0, parts[1].LastIndexOf('.')), parts[1].Substring(parts[1].LastIndexOf('.') + 1), parts.Length > 2 ? parts[2] : null);
 				Engine.Run(SettleTime);
 				return said;
+			case "swipe":
+				return Swipe(parts);
 			case "back":
 				Input.Press(KeyCode.Escape);
 				Engine.Run(SettleTime);
@@ -173,6 +200,44 @@ public static class Player
 		return "";
 	}
 
+	/// <summary>swipe X Y DIRECTION: the finger drags the piece at column X, row Y (from the top
+	/// left, 0 to 8) up, down, left or right, through the piece's PieceTracker.</summary>
+	static string Swipe(string[] parts)
+	{
+		int x, y;
+		JMF_DIRECTION direction;
+		if (parts.Length < 4 || !int.TryParse(parts[1], out x) || !int.TryParse(parts[2], out y) || !Enum.TryParse(parts[3], true, out direction))
+			return "usage: swipe X Y up|down|left|right";
+		var gm = JMFUtils.GM;
+		if (gm == null || gm.CurrentLevel == null) return "no board";
+		if (x < 0 || y < 0 || x >= GameManager.Width || y >= GameManager.Height) return "no such cell";
+		var piece = gm[x, y].Piece;
+		var tracker = piece == null || piece.GO == null ? null : piece.GO.GetComponent<PieceTracker>();
+		bool swapped = tracker != null && tracker.Swipe(direction);
+		Engine.Run(SettleTime);
+		return swapped ? "" : "no swap";
+	}
+
+	/// <summary>The board as rows of letters: the first letter of each jewel's colour, T for a
+	/// treasure, * for another piece, . for an empty cell and a space for a hole.</summary>
+	static string BoardText(GameManager gm)
+	{
+		var sb = new StringBuilder();
+		sb.AppendLine("board: " + gm.State + ", moves left " + gm.RemainingMoves + ", score " + gm.Score + ", stars " + gm.Grade);
+		for (int y = 0; y < GameManager.Height; y++)
+		{
+			sb.Append("  ");
+			for (int x = 0; x < GameManager.Width; x++)
+			{
+				var b = gm[x, y];
+				char c = !b.Panel.IsFillable() ? ' ' : !b.IsFilled ? '.' : b.PD is NormalPiece ? ((COLOR_TYPE)b.Piece.ColorIndex).ToString()[0] : b.PD is TreasurePiece ? 'T' : '*';
+				sb.Append(c);
+			}
+			sb.AppendLine();
+		}
+		return sb.ToString();
+	}
+
 	// A text mesh directly below the object reads the text.
 	static bool Shows(GameObject g, string text)
 	{
@@ -195,6 +260,8 @@ public static class Player
 		sb.AppendLine("scene: " + Application.loadedLevelName + (Scene.CurrentScene() != "" ? " (" + Scene.CurrentScene() + ")" : "") + (Scene.IsLocked ? ", locked" : ""));
 		sb.AppendLine("popups: " + string.Join(", ", Scene.OpenPopups()) + (Scene.QueuedPopups().Length > 0 ? " (queued: " + string.Join(", ", Scene.QueuedPopups()) + ")" : ""));
 		sb.AppendLine("overlays: " + string.Join(", ", Scene.Overlays()));
+		var gm = JMFUtils.GM;
+		if (gm != null && gm.CurrentLevel != null) sb.Append(BoardText(gm));
 		foreach (var root in Engine.AllObjects().Where(g => g.transform.parent == null).ToList())
 			Describe(root.transform, 0, sb);
 		return sb.ToString();

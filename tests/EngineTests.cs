@@ -19,6 +19,11 @@ public abstract class PlayerTest : IDisposable
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
 		Engine.Reset();
 		BuildList.Register();
+		// The board's events are static: handlers of a player that a test dropped go with it.
+		JMFRelay.OnGameReady = JMFRelay.OnGameStart = JMFRelay.OnPlayerMove = JMFRelay.OnStartBonus = null;
+		JMFRelay.OnChangeScore = null;
+		JMFRelay.OnAchieveStar = null;
+		JMFRelay.OnGameOver = null;
 	}
 
 	public virtual void Dispose()

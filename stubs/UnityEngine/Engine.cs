@@ -140,6 +140,9 @@ namespace UnityEngine.StandIn
 				if (mb.gameObject.activeInHierarchy) Call(mb, message, args);
 		}
 
+		/// <summary>A root object by name, active or not (for the build list's values).</summary>
+		public static GameObject FindRoot(string name) { return roots.LastOrDefault(r => r.name == name); }
+
 		public static IEnumerable<GameObject> AllObjects() { return roots.ToList().SelectMany(Subtree); }
 		public static IEnumerable<GameObject> Subtree(GameObject go)
 		{
@@ -162,8 +165,10 @@ namespace UnityEngine.StandIn
 			foreach (var r in roots.ToList())
 				if (!r.keepOnLoad) Destroy(r, true);
 			LoadedScene = name;
-			var made = list.Select(sr => { var g = Build(sr.Name, sr.Scripts.Select(FindScript).Where(t => t != null), false); sr.Setup?.Invoke(g); return g; }).ToList();
-			foreach (var g in made) { roots.Add(g); g.activeSelfFlag = true; Activated(g); }
+			var made = list.Select(sr => Build(sr.Name, sr.Scripts.Select(FindScript).Where(t => t != null), false)).ToList();
+			roots.AddRange(made);
+			for (int i = 0; i < list.Length; i++) list[i].Setup?.Invoke(made[i]);
+			foreach (var g in made) { g.activeSelfFlag = true; Activated(g); }
 		}
 
 		public static Type FindScript(string name)

@@ -152,6 +152,7 @@ namespace UnityEngine
 				foreach (var c in g.components)
 					if (c is T && !c.destroyed) return (T)(object)c;
 			}
+			if (go.placeholder) return (T)(object)Engine.BlankComponent(go, typeof(T));
 			return default(T);
 		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -1,0 +1,4 @@
+/// <summary>A plain cell.</summary>
+public class BasicPanel : PanelDefinition
+{
+}

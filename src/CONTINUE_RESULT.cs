@@ -1,0 +1,5 @@
+public enum CONTINUE_RESULT
+{
+	CLOSE,
+	CONTINUE
+}

@@ -1,0 +1,8 @@
+/// <summary>Why a game ended without a win.</summary>
+public enum GAMEOVER_REASON
+{
+	NONE,
+	MOVE,
+	TIMEBOMB,
+	QUIT
+}

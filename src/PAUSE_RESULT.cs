@@ -1,0 +1,6 @@
+public enum PAUSE_RESULT
+{
+	RESUME,
+	RESTART,
+	QUIT
+}

@@ -1,0 +1,9 @@
+/// <summary>A time bomb piece on the board; TotalCount is how many are there.</summary>
+public class TimeBomb : Block
+{
+	public static int TotalCount { get; private set; }
+
+	void OnEnable() { TotalCount++; }
+
+	void OnDisable() { TotalCount--; }
+}
