@@ -183,7 +183,22 @@ public static class Player
 			}
 			t = next;
 		}
-		var item = t.GetComponent<tk2dUIItem>() ?? t.gameObject.AddComponent<tk2dUIItem>();
+		// A toggle button's own item flips it, and the toggle sends the method its new state.
+		var toggle = t.gameObject.GetComponents<tk2dUIToggleButton>().FirstOrDefault();
+		string oldToggle = null;
+		if (toggle != null)
+		{
+			if (toggle.uiItem == null)
+			{
+				toggle.enabled = false;
+				toggle.uiItem = t.GetComponent<tk2dUIItem>() ?? t.gameObject.AddComponent<tk2dUIItem>();
+				toggle.enabled = true;
+			}
+			oldToggle = toggle.SendMessageOnToggleMethodName;
+			toggle.SendMessageOnToggleMethodName = method;
+			method = "";
+		}
+		var item = toggle != null ? toggle.uiItem : t.GetComponent<tk2dUIItem>() ?? t.gameObject.AddComponent<tk2dUIItem>();
 		if (!item.CanClick()) return item.name + " takes no press";
 		var wiring = new[] { item.SendMessageOnDownMethodName, item.SendMessageOnUpMethodName, item.SendMessageOnClickMethodName, item.SendMessageOnReleaseMethodName };
 		var oldTarget = item.sendMessageTarget;
@@ -191,6 +206,7 @@ public static class Player
 		item.SendMessageOnDownMethodName = item.SendMessageOnUpMethodName = item.SendMessageOnReleaseMethodName = "";
 		item.SendMessageOnClickMethodName = method;
 		item.SimulateClick();
+		if (toggle != null) toggle.SendMessageOnToggleMethodName = oldToggle;
 		if (item != null)
 		{
 			item.sendMessageTarget = oldTarget;
