@@ -1,7 +1,8 @@
-/// <summary>The blockers a level spawns and counts; END is their number.</summary>
+/// <summary>The blockers a level spawns and counts (the jam jar absorbs effects); END is their
+/// number.</summary>
 public enum BLOCKER_TYPE
 {
-	ABSORBER,
+	JAM_JAR,
 	DOUBLE_LIFE,
 	SPREADER,
 	INCREASER,

@@ -73,13 +73,35 @@ public class GameManager : MonoBehaviour
 
 	void Awake()
 	{
-		// Piece and panel kinds by the numbers of the level files; a number with no kind of its
-		// own plays as a jewel or a plain cell.
+		// Piece and panel kinds by the numbers of the level files (README); a number with no kind
+		// of its own plays as a jewel or a plain cell.
 		var normal = gameObject.AddComponent<NormalPiece>();
 		PieceTypes = Enumerable.Repeat<PieceDefinition>(normal, 35).ToArray();
+		PieceTypes[5] = gameObject.AddComponent<Collect04Piece>();
+		PieceTypes[6] = gameObject.AddComponent<Collect05Piece>();
+		PieceTypes[7] = gameObject.AddComponent<ChameleonPiece>();
+		var blocks = new[] { "TimeBomb", "Mystery", "ChocolateCaramel", "CollectPenguin", "Glazed", null, "IcePop", "IcecreamCone", null, null, null, "Jollyfish", "SpiralSnow", "SugarCookie" };
+		for (int i = 0; i < blocks.Length; i++)
+		{
+			if (blocks[i] == null) continue;
+			var block = gameObject.AddComponent<PieceDefinition>();
+			block.moldName = blocks[i];
+			PieceTypes[8 + i] = block;
+		}
 		var basic = gameObject.AddComponent<BasicPanel>();
 		PanelTypes = Enumerable.Repeat<PanelDefinition>(basic, 56).ToArray();
 		PanelTypes[1] = gameObject.AddComponent<EmptyPanel>();
+		PanelTypes[2] = gameObject.AddComponent<JamJarPanel>();
+		PanelTypes[3] = gameObject.AddComponent<LavaCakePlatePanel>();
+		PanelTypes[4] = gameObject.AddComponent<SwitchPanel>();
+		var visuals = new[] { "SnowmanPanel", "CagePanel", "ColorIcingPanel" };
+		for (int i = 0; i < visuals.Length; i++)
+		{
+			var blocker = gameObject.AddComponent<BlockerPanel>();
+			blocker.visualName = visuals[i];
+			PanelTypes[5 + i] = blocker;
+		}
+		if (EffectManager.ins == null) gameObject.AddComponent<EffectManager>();
 		boards = new Board[Width, Height];
 		for (int x = 0; x < Width; x++)
 			for (int y = 0; y < Height; y++)
@@ -128,9 +150,20 @@ public class GameManager : MonoBehaviour
 			MakePiece(b, pd, pd is NormalPiece ? SafeColor(b) : 0);
 		}
 		if (!HasPossibleMove()) Shuffle();
+		ShowBound();
 
 		if (JMFRelay.OnGameReady != null) JMFRelay.OnGameReady();
 		if (JMFRelay.OnChangeScore != null) JMFRelay.OnChangeScore(0);
+	}
+
+	// The board's outline, round the cells that are part of it.
+	void ShowBound()
+	{
+		var bound = transform.Find("Bound");
+		var dash = bound == null ? null : bound.GetComponent<DashBound>();
+		if (dash == null) return;
+		dash.blockScale = Size;
+		dash.SetBlockPositions(Boards.Where(b => !(b.PND is EmptyPanel)).Select(b => new Point(b.X, Height - 1 - b.Y)).ToArray());
 	}
 
 	static int Number(int[] numbers, int index, int count)
@@ -143,12 +176,33 @@ public class GameManager : MonoBehaviour
 	{
 		var go = BMPool.GetItem(b.PND.VisualName, transform);
 		go.transform.localPosition = b.LocalPosition + new Vector3(0, 0, 1);
-		var visual = go.GetComponent<Panel>();
-		b.Panel.Visual = visual;
-		if (visual == null) return;
-		visual.Owner = b.Panel;
-		visual.PT.PT = b.PT;
-		visual.UpdatePanel(b.Panel.Info);
+		b.PND.Show(b.Panel, go);
+		if (b.PND is LavaCakePlatePanel && ((LavaCakePlatePanel.Info)b.Panel.Info).Index == 0) CakeCount++;
+	}
+
+	/// <summary>A broken panel leaves a plain cell, which fills from above; it counts as a blocker
+	/// of its type.</summary>
+	public void BreakPanel(BoardPanel panel, BLOCKER_TYPE type)
+	{
+		BlockerCounts[(int)type]++;
+		var visual = panel.Visual;
+		panel.PND = PanelTypes[0];
+		panel.Visual = null;
+		if (visual != null) StartCoroutine(CoAbandon(visual.gameObject, 0.3f));
+	}
+
+	IEnumerator CoAbandon(GameObject go, float delay)
+	{
+		yield return new WaitForSeconds(delay);
+		BMPool.Abandon(go);
+	}
+
+	/// <summary>A lava cake baked: one fewer to go, and the board plays on from its new pieces.</summary>
+	public void CakeBaked()
+	{
+		CakeCount = Mathf.Max(0, CakeCount - 1);
+		Settle(1);
+		CheckEnd();
 	}
 
 	/// <summary>Starts play, with the boosters taken into it.</summary>
@@ -239,6 +293,7 @@ public class GameManager : MonoBehaviour
 		tracker.Piece = piece;
 		tracker.enabled = true;
 		b.Piece = piece;
+		pd.OnMade(piece);
 		return piece;
 	}
 
@@ -357,10 +412,13 @@ public class GameManager : MonoBehaviour
 		foreach (var b in cells)
 		{
 			if (!b.IsFilled) continue;
-			if (b.PD.IsMatchable)
+			if (b.PD is ChameleonPiece) ChameleonCount++;
+			else if (b.PD.IsMatchable)
 			{
 				JewelMatchCounts[b.Piece.ColorIndex]++;
 				collected[b.Piece.ColorIndex]++;
+				EffectManager.ins.CrashNormalBlock(b.Position, b.Piece.ColorIndex);
+				BMPool.GetItem<BlockPoint>("BlockPoint", transform).ShowPoint(b.Piece.ColorIndex, ScorePerPiece * cascade);
 			}
 			b.PD.ShowDestroyEffect(b.Piece, null);
 			RemovePiece(b);
@@ -371,7 +429,14 @@ public class GameManager : MonoBehaviour
 		for (int c = 0; c < collected.Length; c++)
 			if (collected[c] > 0) QuestHelper.Collect(0, c, collected[c]);
 		AddScore(cells.Count * ScorePerPiece * cascade);
-		if (cascade > 1) BMSoundHelper.Play("combo1");
+		if (cascade > 2) ShowWord((WORD_TYPE)Mathf.Min(cascade - 3, (int)WORD_TYPE.CRAZY));
+	}
+
+	void ShowWord(WORD_TYPE word)
+	{
+		var effect = BMPool.GetItem<WordEffect>("WordEffect", transform);
+		effect.transform.localPosition = new Vector3(0, 0, -20);
+		effect.ShowWord(word);
 	}
 
 	IEnumerable<Board> Neighbours(Board b)
@@ -393,7 +458,11 @@ public class GameManager : MonoBehaviour
 			if (matched.Count == 0) break;
 			Clear(matched, cascade++);
 		}
-		if (!HasPossibleMove()) Shuffle();
+		if (!HasPossibleMove())
+		{
+			Shuffle();
+			ShowWord(WORD_TYPE.SHUFFLE);
+		}
 	}
 
 	void Fall()
@@ -410,11 +479,20 @@ public class GameManager : MonoBehaviour
 				if (above >= 0 && boards[x, above].Panel.IsFillable()) Place(Take(boards[x, above]), b);
 				else if (above < 0 || !boards[x, above].Panel.IsFillable())
 				{
-					var pd = PieceTypes[0];
-					MakePiece(b, pd, GetRandomColorIndex(-1));
+					var treasure = NextTreasure();
+					if (treasure != null) MakePiece(b, treasure, 0);
+					else MakePiece(b, PieceTypes[0], GetRandomColorIndex(-1));
 				}
 			}
 		}
+	}
+
+	// A treasure comes in from the top while its goal is open and fewer are on the board than
+	// it still needs; one at a time.
+	TreasurePiece NextTreasure()
+	{
+		if (!CurrentLevel.isCollectSinkerGame || Boards.Any(b => b.PD is TreasurePiece)) return null;
+		return PieceTypes.OfType<TreasurePiece>().Distinct().FirstOrDefault(t => (int)t.Type < CurrentLevel.sinkers.Length && t.CanSpawn());
 	}
 
 	GamePiece Take(Board b)
@@ -546,7 +624,7 @@ public class GameManager : MonoBehaviour
 	{
 		State = JMF_GAMESTATE.BONUS;
 		if (JMFRelay.OnStartBonus != null) JMFRelay.OnStartBonus();
-		BMSoundHelper.Play("bonus_time");
+		ShowWord(WORD_TYPE.BONUS);
 		yield return new WaitForSeconds(0.5f);
 		int left = RemainingMoves;
 		Moves = AllowedMoves;

@@ -15,6 +15,17 @@ public class PanelDefinition : MonoBehaviour
 	/// <summary>Called when a match or an effect hits the panel; true when it took the hit.</summary>
 	public virtual bool Hit(BoardPanel panel) { return false; }
 
+	/// <summary>Sets up the visual made for the panel.</summary>
+	public virtual void Show(BoardPanel panel, GameObject visual)
+	{
+		var p = visual.GetComponent<Panel>();
+		panel.Visual = p;
+		if (p == null) return;
+		p.Owner = panel;
+		p.PT.PT = panel.Owner.PT;
+		p.UpdatePanel(panel.Info);
+	}
+
 	/// <summary>The info object handed to the panel's visual; set from the level's panelInfos.</summary>
 	public virtual object MakeInfo(BoardPanel panel, string panelInfo) { return null; }
 }

@@ -3,5 +3,9 @@ public abstract class TreasurePiece : PieceDefinition
 {
 	public abstract TREASURE_TYPE Type { get; }
 
-	protected override string MoldName(int colorIndex) { return "Treasure_" + Type.ToString().ToLower(); }
+	/// <summary>Its block: Collect04 for COLLECT04, CollectPenguin for PENGUIN.</summary>
+	protected override string MoldName(int colorIndex)
+	{
+		return Type == TREASURE_TYPE.PENGUIN ? "CollectPenguin" : "Collect" + Type.ToString().Substring("COLLECT".Length);
+	}
 }

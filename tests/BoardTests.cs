@@ -1,0 +1,77 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class BoardTests : WorldTest
+{
+	static GameManager GM { get { return JMFUtils.GM; } }
+
+	static void Play(int globalIndex)
+	{
+		Player.Start();
+		Engine.Run(2f);
+		Scene.ChangeUnityScene("PlayScene", "PlayScene", Root.themes[0].levels[globalIndex - 1], "Loading");
+		Engine.Run(4f);
+		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
+	}
+
+	[Fact]
+	public void TreasureStopsSpawningOnceCollectedAndOnBoardReachTheGoalAndCountsAtTheBottom()
+	{
+		Play(2);
+		var piece = (Collect04Piece)GM.PieceTypes[5];
+		Assert.Equal(1, Collect04.TotalCount);
+		Assert.False(piece.CanSpawn() && GM.TreasureCounts[3] + 1 >= 3);
+		GM.TreasureCounts[3] = 2;
+		Assert.False(piece.CanSpawn());
+		GM.TreasureCounts[3] = 0;
+		Assert.True(piece.CanSpawn());
+
+		// The treasure falls to the bottom row as the cells under it clear, and is counted.
+		var column = Enumerable.Range(1, 8).Select(y => GM[4, y]).ToList();
+		foreach (var b in column) GM.RemovePiece(b);
+		GM.SendMessage("Settle", 1);
+		Assert.Equal(1, GM.TreasureCounts[3]);
+		// The goal is still open, so the next one has come in from the top.
+		Assert.Equal(1, Collect04.TotalCount);
+		Assert.Equal(0, GM.Boards.Single(b => b.PD is TreasurePiece).Y);
+	}
+
+	[Fact]
+	public void JamJarBreaksOnceItsDurabilityIsSpent()
+	{
+		Play(3);
+		var cell = GM[1, 4];
+		var jar = (JamJar)cell.Panel.Visual;
+		Assert.Equal(3, jar.Durability);
+		Assert.False(cell.Panel.IsFillable());
+		cell.PND.Hit(cell.Panel);
+		cell.PND.Hit(cell.Panel);
+		Assert.Equal(1, jar.Durability);
+		Assert.Equal(0, GM.BlockerCounts[(int)BLOCKER_TYPE.JAM_JAR]);
+		cell.PND.Hit(cell.Panel);
+		Assert.Equal(1, GM.BlockerCounts[(int)BLOCKER_TYPE.JAM_JAR]);
+		Assert.True(cell.Panel.IsFillable());
+	}
+
+	[Fact]
+	public void LavaCakePlateConvertsPiecesWhenItReachesZero()
+	{
+		Play(4);
+		var cell = GM[4, 4];
+		var plate = (LavaCakePlate)cell.Panel.Visual;
+		Assert.Equal(1, GM.CakeCount);
+		for (int i = 0; i < 4; i++)
+		{
+			JMFRelay.OnPlayerMove();
+			cell.PND.Hit(cell.Panel);
+		}
+		Assert.Equal(0, plate.lavaCake.Durability);
+		var before = GM.Boards.Where(b => b.IsFilled).Select(b => b.Piece).ToList();
+		Engine.Run(2f);
+		Assert.Equal(4, plate.lavaCake.Durability);
+		Assert.Equal(4, GM.Boards.Count(b => b.IsFilled && !before.Contains(b.Piece)) >= 4 ? 4 : -1);
+		Assert.Equal(0, GM.CakeCount);
+	}
+}
