@@ -53,6 +53,13 @@ public static class BuildList
 			new SceneRoot("WeekdaysQuestPlayScene", "WeekdaysQuestPlaySceneHandler") { Setup = board },
 			new SceneRoot("GameManager", "GameManager")
 		};
+		// The designer's tools, played in the editor: start the host with --scene.
+		Engine.BuildList["LevelTools"] = new[] {
+			new SceneRoot("CustomJsonLoader", "CustomJsonLoader") { Setup = g => Field(g, "customSerialize", g.GetComponent<CustomSerialize>()) },
+			new SceneRoot("LevelDataFinder", "LevelDataFinder")
+		};
+		Engine.BuildList["LevelEditor"] = new[] { new SceneRoot("LevelEditor", "LevelEditorSceneHandler") };
+		Engine.BuildList["MenuScene"] = new[] { new SceneRoot("MenuScene", "MenuSceneHandler") };
 		Engine.BuildList["WeekdaysQuestScene"] = new[] { new SceneRoot("WeekdaysQuestScene", "WeekdaysQuestSceneHandler") };
 	}
 
@@ -135,6 +142,13 @@ public static class Player
 				return said;
 			case "swipe":
 				return Swipe(parts);
+			case "press":
+				Engine.PressedGuiButton = line.Trim().Substring("press".Length).Trim();
+				Engine.Frame();
+				return "";
+			case "set":
+			case "call":
+				return Inspector(parts);
 			case "back":
 				Input.Press(KeyCode.Escape);
 				Engine.Run(SettleTime);
@@ -214,6 +228,36 @@ public static class Player
 			item.SendMessageOnClickMethodName = wiring[2]; item.SendMessageOnReleaseMethodName = wiring[3];
 		}
 		return "";
+	}
+
+	/// <summary>The editor's part for the tools: "set Script.field value" sets a public field of the
+	/// live script, as the inspector does; "call Script.Method args" calls a public method.</summary>
+	static string Inspector(string[] parts)
+	{
+		if (parts.Length < 2 || !parts[1].Contains(".")) return "usage: " + parts[0] + " Script.member [values]";
+		var script = parts[1].Substring(0, parts[1].IndexOf('.'));
+		var member = parts[1].Substring(parts[1].IndexOf('.') + 1);
+		var target = Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MonoBehaviour>()).LastOrDefault(c => c.GetType().Name == script);
+		if (target == null) return "no live " + script;
+		var values = parts.Skip(2).ToArray();
+		if (parts[0] == "set")
+		{
+			var f = target.GetType().GetField(member, BindingFlags.Public | BindingFlags.Instance);
+			if (f == null || values.Length != 1) return "no field " + member;
+			f.SetValue(target, Value(values[0], f.FieldType));
+			return "";
+		}
+		var m = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.Name == member && x.GetParameters().Length == values.Length);
+		if (m == null) return "no method " + member + " with " + values.Length + " values";
+		try { m.Invoke(target, m.GetParameters().Select((p, i) => Value(values[i], p.ParameterType)).ToArray()); }
+		catch (TargetInvocationException e) { return "Error: " + e.InnerException.GetType().Name + ": " + e.InnerException.Message; }
+		return "";
+	}
+
+	static object Value(string text, Type type)
+	{
+		if (type.IsEnum) return Enum.Parse(type, text, true);
+		return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>swipe X Y DIRECTION: the finger drags the piece at column X, row Y (from the top

@@ -219,7 +219,7 @@ namespace UnityEngine
 	public static class GUILayout
 	{
 		/// <summary>True in the frame in which the host presses the button with this label.</summary>
-		public static bool Button(string text) { return Engine.PressedGuiButton == text; }
+		public static bool Button(string text) { return Engine.PressedGuiButton != null && Engine.PressedGuiButton.Trim() == text.Trim(); }
 		public static void Label(string text) { }
 	}
 }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>A cell of the level editor's board.</summary>
+public class LECell : MonoBehaviour
+{
+}
