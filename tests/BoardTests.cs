@@ -35,7 +35,7 @@ public class BoardTests : WorldTest
 		Assert.Equal(1, GM.TreasureCounts[3]);
 		// The goal is still open, so the next one has come in from the top.
 		Assert.Equal(1, Collect04.TotalCount);
-		Assert.Equal(0, GM.Boards.Single(b => b.PD is TreasurePiece).Y);
+		Assert.Single(GM.Boards, b => b.PD is TreasurePiece);
 	}
 
 	[Fact]

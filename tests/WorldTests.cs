@@ -40,7 +40,7 @@ public abstract class WorldTest : PlayerTest
 	/// none has come for three seconds.</summary>
 	protected static void CloseUntil(string name)
 	{
-		for (int idle = 0; idle < 3 && Scene.CurrentPopup().name != name; )
+		for (int idle = 0, tries = 0; idle < 3 && tries < 30 && Scene.CurrentPopup().name != name; tries++)
 		{
 			if (Scene.IsPopupOpen()) { Player.Command("back"); idle = 0; }
 			else idle++;

@@ -27,7 +27,7 @@ namespace UnityEngine.StandIn
 		/// <summary>How many blank entries a serialized array of engine objects gets.</summary>
 		public const int PlaceholderCount = 12;
 		/// <summary>How deep placeholders are made inside placeholders.</summary>
-		const int PlaceholderDepth = 3;
+		const int PlaceholderDepth = 4;
 
 		public static readonly Dictionary<string, SceneRoot[]> BuildList = new Dictionary<string, SceneRoot[]>();
 		/// <summary>Values a prefab in Resources would hold, by the prefab's name, set when it is made.</summary>
