@@ -365,6 +365,7 @@ public static class Program
 			if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
 			else lines.Add(args[i]);
 		}
+		Engine.SceneLoaded += name => Console.WriteLine("(scene " + name + " loaded)");
 		Player.Start(scene);
 		IEnumerable<string> input = lines.Count > 0 ? lines : ReadLines(Console.In);
 		foreach (var line in input)

@@ -40,6 +40,8 @@ namespace UnityEngine.StandIn
 		public static SystemLanguage Language = SystemLanguage.English;
 		/// <summary>Runs once a frame after the scripts' Update, as a tween engine's own updater does.</summary>
 		public static event Action OnFrame;
+		/// <summary>Raised when a scene of the build list has loaded, with its name.</summary>
+		public static event Action<string> SceneLoaded;
 		/// <summary>Raised by Reset, for the stand-ins that keep state of their own.</summary>
 		public static event Action Resetting;
 		/// <summary>The label of the GUI button that the host presses in the next frame.</summary>
@@ -169,6 +171,7 @@ namespace UnityEngine.StandIn
 			roots.AddRange(made);
 			for (int i = 0; i < list.Length; i++) list[i].Setup?.Invoke(made[i]);
 			foreach (var g in made) { g.activeSelfFlag = true; Activated(g); }
+			SceneLoaded?.Invoke(name);
 		}
 
 		public static Type FindScript(string name)
