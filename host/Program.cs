@@ -279,7 +279,8 @@ public static class Player
 	}
 
 	/// <summary>The board as rows of letters: the first letter of each jewel's colour, T for a
-	/// treasure, * for another piece, . for an empty cell and a space for a hole.</summary>
+	/// treasure, * for another piece, . for an empty cell, # for a cell a panel fills (a jam jar,
+	/// a lava cake plate) and a space for a hole.</summary>
 	static string BoardText(GameManager gm)
 	{
 		var sb = new StringBuilder();
@@ -290,7 +291,7 @@ public static class Player
 			for (int x = 0; x < GameManager.Width; x++)
 			{
 				var b = gm[x, y];
-				char c = !b.Panel.IsFillable() ? ' ' : !b.IsFilled ? '.' : b.PD is NormalPiece ? ((COLOR_TYPE)b.Piece.ColorIndex).ToString()[0] : b.PD is TreasurePiece ? 'T' : '*';
+				char c = b.PND is EmptyPanel ? ' ' : !b.Panel.IsFillable() ? '#' : !b.IsFilled ? '.' : b.PD is NormalPiece ? ((COLOR_TYPE)b.Piece.ColorIndex).ToString()[0] : b.PD is TreasurePiece ? 'T' : '*';
 				sb.Append(c);
 			}
 			sb.AppendLine();
