@@ -567,9 +567,24 @@ public class GameManager : MonoBehaviour
 	/// <summary>Every goal the level sets is met; a level with none asks for its first star.</summary>
 	public bool IsGoalMet()
 	{
+		bool any;
+		bool met = GoalsMet(out any);
+		return any ? met : Grade >= 1;
+	}
+
+	bool HasGoal()
+	{
+		bool any;
+		GoalsMet(out any);
+		return any;
+	}
+
+	// Whether the goals the level sets are met, and whether it sets any.
+	bool GoalsMet(out bool any)
+	{
 		var l = CurrentLevel;
-		bool any = false, met = true;
-		Action<bool, bool> goal = (on, done) => { if (on) { any = true; met &= done; } };
+		bool set = false, met = true;
+		Action<bool, bool> goal = (on, done) => { if (on) { set = true; met &= done; } };
 		goal(l.isClearUnderLayerGame, ShadedCount <= 0);
 		goal(l.isClearIncreaserGame, SnowmanPanel.TotalCount <= 0);
 		goal(l.isClearBlockerGame, Enumerable.Range(0, l.blockers.Length).All(n => n >= BlockerCounts.Length || BlockerCounts[n] >= l.blockers[n]));
@@ -586,7 +601,8 @@ public class GameManager : MonoBehaviour
 		goal(l.isClearBigBlokcerGame, CakeCount <= 0);
 		goal(l.isClearChameleonGame, ChameleonCount >= l.chameleonTargetCount);
 		goal(l.isClearMultiColorBlocker, PieMatchCount >= l.multiColorBlockerTargetCount);
-		return any ? met : Grade >= 1;
+		any = set;
+		return met;
 	}
 
 	// A level with goals is won as soon as they are met; any level is over when its moves are.
@@ -595,15 +611,6 @@ public class GameManager : MonoBehaviour
 		if (State != JMF_GAMESTATE.PLAY) return;
 		if (HasGoal() && IsGoalMet()) StartCoroutine(CoBonus());
 		else if (RemainingMoves <= 0) OutOfMoves();
-	}
-
-	bool HasGoal()
-	{
-		var l = CurrentLevel;
-		return l.isClearUnderLayerGame || l.isClearIncreaserGame || l.isClearBlockerGame || l.isClearCageGame || l.isClearFixedMultiBlocker
-			|| l.isClearColorMatchBlocker || l.isClearMoveBombGame || l.isClearRandomChangerGame || l.isClearNormalBlockGame
-			|| l.isCollectSinkerGame || l.isCollectBoosterGame || l.isClearClimberGame || l.iscaveBossGame || l.isClearBigBlokcerGame
-			|| l.isClearChameleonGame || l.isClearMultiColorBlocker;
 	}
 
 	void OutOfMoves()
