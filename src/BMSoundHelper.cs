@@ -15,9 +15,6 @@ public static class BMSoundHelper
 	static int frame = -1;
 	static string bgm;
 
-	/// <summary>The music clip playing, or null.</summary>
-	public static string CurrentBGM { get { return bgm; } }
-
 	/// <summary>Switching the music off stops it; switching it on starts nothing by itself.</summary>
 	public static bool EnableBGM
 	{

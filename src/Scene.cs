@@ -64,7 +64,6 @@ public static class Scene
 	public static bool IsPopupShowing { get { return showing > 0; } }
 	public static bool IsPopupClosing { get { return closing > 0; } }
 	public static bool IsLocked { get { return locked; } }
-	public static bool IsChanging { get { return changing; } }
 
 	// The persistent root. When it is gone (the player started over), so is every instance.
 	static Runner Root

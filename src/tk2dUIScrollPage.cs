@@ -13,8 +13,6 @@ public class tk2dUIScrollPage : MonoBehaviour
 
 	int currentPage;
 
-	public int CurrentPage { get { return currentPage; } }
-
 	public void ChangePage(int page, bool animate, float time)
 	{
 		if (pages.Length == 0) return;

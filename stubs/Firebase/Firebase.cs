@@ -51,7 +51,6 @@ namespace Firebase.Messaging
 	public static class FirebaseMessaging
 	{
 		public static event EventHandler<TokenReceivedEventArgs> TokenReceived;
-		internal static bool HasListeners { get { return TokenReceived != null; } }
 	}
 }
 

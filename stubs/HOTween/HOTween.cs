@@ -41,15 +41,7 @@ namespace Holoville.HOTween
 		{
 			return To(target, duration, new TweenParms().Prop(propName, endValue));
 		}
-		public static Tweener To(object target, float duration, string propName, object endValue, bool isRelative)
-		{
-			return To(target, duration, new TweenParms().Prop(propName, endValue, isRelative));
-		}
 		public static Tweener From(object target, float duration, TweenParms parms) { return Add(new Tweener(target, duration, parms, true)); }
-		public static Tweener From(object target, float duration, string propName, object fromValue)
-		{
-			return From(target, duration, new TweenParms().Prop(propName, fromValue));
-		}
 
 		static Tweener Add(Tweener t)
 		{
@@ -66,7 +58,6 @@ namespace Holoville.HOTween
 			foreach (var t in AllTweeners().Where(t => Equals(t.target, target)).ToList()) { t.Kill(); n++; }
 			return n;
 		}
-		public static int Kill() { int n = tweens.Count; foreach (var t in tweens.ToList()) t.Kill(); return n; }
 
 		/// <summary>Completes the tweens with that id, firing their OnComplete.</summary>
 		public static int Complete(string id)
@@ -75,13 +66,6 @@ namespace Holoville.HOTween
 			foreach (var t in list) t.Complete();
 			return list.Count;
 		}
-		public static int Complete(object target)
-		{
-			var list = tweens.OfType<Tweener>().Where(t => Equals(t.target, target) && !t.destroyed).ToList();
-			foreach (var t in list) t.Complete();
-			return list.Count;
-		}
-		public static bool IsTweening(object target) { return AllTweeners().Any(t => Equals(t.target, target) && !t.destroyed && !t.isPaused); }
 
 		static IEnumerable<Tweener> AllTweeners()
 		{
@@ -174,7 +158,6 @@ namespace Holoville.HOTween
 		}
 
 		public override float duration { get { return m_Duration; } }
-		public object Target { get { return target; } }
 
 		void Start()
 		{
@@ -289,9 +272,7 @@ namespace Holoville.HOTween
 		internal LoopType loopType = LoopType.Restart;
 		internal TweenDelegate.TweenCallback onComplete;
 		public SequenceParms Loops(int loops) { this.loops = loops; return this; }
-		public SequenceParms Loops(int loops, LoopType loopType) { this.loops = loops; this.loopType = loopType; return this; }
 		public SequenceParms OnComplete(TweenDelegate.TweenCallback callback) { onComplete = callback; return this; }
-		public SequenceParms Id(string id) { return this; }
 	}
 
 	/// <summary>Made paused: Play starts it. The tweens it takes over run on its time line.</summary>
@@ -327,7 +308,6 @@ namespace Holoville.HOTween
 			length = Math.Max(length, time);
 			return length;
 		}
-		public float AppendCallback(TweenDelegate.TweenCallback callback) { return InsertCallback(length, callback); }
 
 		int lastCycle = -1;
 		internal override void Render(int cycle, float fraction)
@@ -365,7 +345,6 @@ namespace Holoville.HOTween.Plugins
 		internal readonly bool relative;
 		internal bool beyond360;
 		public PlugQuaternion(Vector3 endValue, EaseType easeType, bool isRelative) { endEuler = endValue; relative = isRelative; }
-		public PlugQuaternion(Vector3 endValue, bool isRelative) { endEuler = endValue; relative = isRelative; }
 		public PlugQuaternion Beyond360() { beyond360 = true; return this; }
 	}
 }

@@ -54,7 +54,7 @@ namespace UnityEngine.StandIn
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static string pendingLevel;
 
-		class Invocation { public MonoBehaviour owner; public string name; public float at, repeat; }
+		class Invocation { public MonoBehaviour owner; public string name; public float at; }
 
 		/// <summary>Clears every object, timer and setting back to a new player (for tests).</summary>
 		public static void Reset()
@@ -113,7 +113,7 @@ namespace UnityEngine.StandIn
 			{
 				if (inv.owner.destroyed) { invocations.Remove(inv); continue; }
 				if (Time.time < inv.at) continue;
-				if (inv.repeat < 0) invocations.Remove(inv); else inv.at += Math.Max(inv.repeat, FrameTime);
+				invocations.Remove(inv);
 				Call(inv.owner, inv.name);
 			}
 			foreach (var c in coroutines.ToList())
@@ -517,12 +517,10 @@ namespace UnityEngine.StandIn
 			foreach (var c in coroutines.Where(c => c.owner == owner && which(c)).ToList()) { c.done = true; coroutines.Remove(c); }
 		}
 
-		internal static void Invoke(MonoBehaviour owner, string name, float time, float repeat)
+		internal static void Invoke(MonoBehaviour owner, string name, float time)
 		{
-			invocations.Add(new Invocation { owner = owner, name = name, at = Time.time + time, repeat = repeat });
+			invocations.Add(new Invocation { owner = owner, name = name, at = Time.time + time });
 		}
-		internal static void CancelInvoke(MonoBehaviour owner, string name) { invocations.RemoveAll(i => i.owner == owner && (name == null || i.name == name)); }
-		internal static bool IsInvoking(MonoBehaviour owner, string name) { return invocations.Any(i => i.owner == owner && i.name == name); }
 	}
 }
 
@@ -547,7 +545,6 @@ namespace UnityEngine
 		Coroutine waitFor;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string name) { this.owner = owner; methodName = name; stack.Push(routine); }
-		internal bool Holds(IEnumerator e) { return stack.Contains(e); }
 		internal void Wait(object what)
 		{
 			waitFor = what as Coroutine;

@@ -7,19 +7,13 @@ namespace UnityEngine
 		public Material() { }
 		public Material(Material source) { if (source != null) { color = source.color; name = source.name; } }
 		public Color color = Color.white;
-		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
 		public void SetColor(string property, Color value) { if (property == "_Color") color = value; }
-		public Color GetColor(string property) { return color; }
 		public bool HasProperty(string property) { return property == "_Color" || property == "_MainTex"; }
 		public void SetTextureOffset(string property, Vector2 offset) { mainTextureOffset = offset; }
 	}
 
-	public class Texture : Object { }
-	public class Texture2D : Texture { }
 	public class Sprite : Object { }
-	public class Shader : Object { }
-	public class AudioClip : Object { }
 
 	public class Mesh : Object
 	{
@@ -27,8 +21,6 @@ namespace UnityEngine
 		public Vector2[] uv = new Vector2[0];
 		public int[] triangles = new int[0];
 		public Color[] colors = new Color[0];
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 	}
 
 	public class Renderer : Component
@@ -41,8 +33,6 @@ namespace UnityEngine
 			get { return m_Material ?? (m_Material = sharedMaterial == null ? new Material() : new Material(sharedMaterial)); }
 			set { m_Material = value; sharedMaterial = value; }
 		}
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		/// <summary>A unit box at the object, scaled like it: the stand-in measures nothing.</summary>
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
@@ -52,7 +42,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 
 	public class MeshFilter : Component
@@ -82,36 +71,19 @@ namespace UnityEngine
 	{
 		public Color startColor = Color.white;
 		public bool loop = true;
-		public float duration = 1f;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
-		public void Play(bool withChildren) { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Stop(bool withChildren) { isPlaying = false; }
-		public void Clear() { }
 	}
 
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
 		public float aspect = 720f / 1280f;
-		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
 	}
 
 	public class AudioListener : Behaviour
 	{
-		public static float volume = 1f;
-	}
-
-	public class AudioSource : Behaviour
-	{
-		public AudioClip clip;
-		public float volume = 1f;
-		public bool loop, mute;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { }
 	}
 }
 

@@ -12,22 +12,18 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale = 1f;
 		internal static void Advance(float dt)
 		{
 			frameCount++;
-			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
-			unscaledTime += dt;
 			realtimeSinceStartup += dt;
 		}
-		internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1f; }
+		internal static void Reset() { deltaTime = time = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1f; }
 	}
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
@@ -46,8 +42,6 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability { get { return Engine.Reachability; } }
 		public static SystemLanguage systemLanguage { get { return Engine.Language; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static string version { get { return "1.0.0"; } }
 		/// <summary>The folder of saved data: PERSISTENT_DATA_PATH, or a folder under the user's data.</summary>
 		public static string persistentDataPath
@@ -60,15 +54,12 @@ namespace UnityEngine
 				return p;
 			}
 		}
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 	}
 
 	public static class Screen
 	{
 		public static bool fullScreen = true;
-		public static int width { get { return 720; } }
 		public static int height { get { return 1280; } }
-		public static int sleepTimeout;
 	}
 
 	/// <summary>Keys pressed by the host last for one frame.</summary>
@@ -76,8 +67,6 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static void Press(KeyCode key) { down.Add(key); }
 		internal static void EndFrame() { down.Clear(); }
 		internal static void Reset() { down.Clear(); }
@@ -119,7 +108,6 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue)
 		{
@@ -132,15 +120,8 @@ namespace UnityEngine
 			string v;
 			return Values.TryGetValue(key, out v) && v.StartsWith("i:") ? int.Parse(v.Substring(2), CultureInfo.InvariantCulture) : defaultValue;
 		}
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			string v;
-			return Values.TryGetValue(key, out v) && v.StartsWith("f:") ? float.Parse(v.Substring(2), CultureInfo.InvariantCulture) : defaultValue;
-		}
 		public static void SetString(string key, string value) { Values[key] = "s:" + value; }
 		public static void SetInt(string key, int value) { Values[key] = "i:" + value.ToString(CultureInfo.InvariantCulture); }
-		public static void SetFloat(string key, float value) { Values[key] = "f:" + value.ToString("R", CultureInfo.InvariantCulture); }
 		public static void Save()
 		{
 			System.IO.File.WriteAllLines(File, Values.Select(p => Escape(p.Key) + "\t" + Escape(p.Value)));
@@ -151,10 +132,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-		public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
 	}
 
 	public static class Resources
@@ -201,8 +180,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
@@ -220,7 +197,6 @@ namespace UnityEngine
 	{
 		/// <summary>True in the frame in which the host presses the button with this label.</summary>
 		public static bool Button(string text) { return Engine.PressedGuiButton != null && Engine.PressedGuiButton.Trim() == text.Trim(); }
-		public static void Label(string text) { }
 	}
 }
 

@@ -10,7 +10,6 @@ public class tk2dTextMesh : MonoBehaviour
 	public string text = "";
 	public Color color = Color.white;
 	public Vector3 scale = Vector3.one;
-	public int maxChars = 16;
 	public void Commit() { }
 }
 
@@ -56,7 +55,6 @@ public class tk2dUIItem : MonoBehaviour
 	public event Action OnUp;
 	public event Action OnClick;
 	public event Action OnRelease;
-	public bool IsPressed { get; private set; }
 
 	/// <summary>A touch down, then up, on the item. It needs an active object and, where the item
 	/// has colliders, an enabled one.</summary>
@@ -69,14 +67,12 @@ public class tk2dUIItem : MonoBehaviour
 
 	public void SimulateDown()
 	{
-		IsPressed = true;
 		if (OnDown != null) OnDown();
 		Send(SendMessageOnDownMethodName);
 	}
 
 	public void SimulateUpClick()
 	{
-		IsPressed = false;
 		if (OnUp != null) OnUp();
 		Send(SendMessageOnUpMethodName);
 		if (OnClick != null) OnClick();
