@@ -7,14 +7,7 @@ public class BoardTests : WorldTest
 {
 	static GameManager GM { get { return JMFUtils.GM; } }
 
-	static void Play(int globalIndex)
-	{
-		Player.Start();
-		Engine.Run(2f);
-		Scene.ChangeUnityScene("PlayScene", "PlayScene", Root.themes[0].levels[globalIndex - 1], "Loading");
-		Engine.Run(4f);
-		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
-	}
+	static void Play(int globalIndex) { Play(Root.themes[0].levels[globalIndex - 1]); }
 
 	[Fact]
 	public void TreasureStopsSpawningOnceCollectedAndOnBoardReachTheGoalAndCountsAtTheBottom()

@@ -55,15 +55,6 @@ public class PlayTests : WorldTest
 		return level;
 	}
 
-	static void Play(Data.Level level)
-	{
-		Player.Start();
-		Engine.Run(2f);
-		Scene.ChangeUnityScene("PlayScene", "PlayScene", level, "Loading");
-		Engine.Run(4f);
-		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
-	}
-
 	[Fact]
 	public void AMatchingSwapClearsScoresAndCostsAMoveAndOneThatDoesNotIsUndone()
 	{

@@ -48,6 +48,16 @@ public abstract class WorldTest : PlayerTest
 		}
 	}
 
+	/// <summary>The play scene entered with the level, as the ready popup's Play does.</summary>
+	protected static void Play(Data.Level level)
+	{
+		Player.Start();
+		Engine.Run(2f);
+		Scene.ChangeUnityScene("PlayScene", "PlayScene", level, "Loading");
+		Engine.Run(4f);
+		Assert.Equal(JMF_GAMESTATE.PLAY, JMFUtils.GM.State);
+	}
+
 	protected static T Live<T>() where T : UnityEngine.Object { return Find<T>(); }
 }
 

@@ -381,7 +381,7 @@ namespace UnityEngine.StandIn
 			foreach (var g in ActiveSubtree(go).ToList())
 				foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
 				{
-					coroutines.RemoveAll(c => c.owner == mb);
+					StopCoroutines(mb, c => true);
 					if (mb.awoken && mb.enabledFlag && !mb.destroyed) Call(mb, "OnDisable");
 				}
 		}
@@ -404,7 +404,7 @@ namespace UnityEngine.StandIn
 				foreach (var g in Subtree(go).ToList())
 				{
 					g.destroyed = true;
-					foreach (var c in g.components) { c.destroyed = true; if (c is MonoBehaviour) { var mb = (MonoBehaviour)c; coroutines.RemoveAll(x => x.owner == mb); } }
+					foreach (var c in g.components) { c.destroyed = true; if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c, x => true); }
 				}
 				var t = go.transform;
 				if (t.parentT != null) t.parentT.children.Remove(t); else roots.Remove(go);
@@ -417,7 +417,7 @@ namespace UnityEngine.StandIn
 				if (mb != null && mb.awoken && mb.enabledFlag && comp.go.activeInHierarchy) Call(mb, "OnDisable");
 				comp.destroyed = true;
 				comp.go.components.Remove(comp);
-				coroutines.RemoveAll(x => x.owner == comp);
+				if (mb != null) StopCoroutines(mb, x => true);
 				return;
 			}
 			obj.destroyed = true;
@@ -504,7 +504,8 @@ namespace UnityEngine.StandIn
 					if (c.stack.Count == 0) c.done = true;
 					continue;
 				}
-				if (!coroutines.Contains(c)) { c.done = true; return; }
+				// Stopped from inside its own step (its object deactivated, say).
+				if (c.done) return;
 				var cur = top.Current;
 				if (cur is IEnumerator) { c.stack.Push((IEnumerator)cur); continue; }
 				c.Wait(cur);
@@ -512,6 +513,7 @@ namespace UnityEngine.StandIn
 			}
 		}
 
+		/// <summary>Stops the owner's coroutines that match; a stopped one is done and steps no more.</summary>
 		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
 		{
 			foreach (var c in coroutines.Where(c => c.owner == owner && which(c)).ToList()) { c.done = true; coroutines.Remove(c); }
