@@ -38,6 +38,16 @@ public static class BuildList
 			var items = g.GetComponent<StorePopupHandler>().storeItems;
 			for (int i = 0; i < kinds.Length; i++) items[i].storeItem = kinds[i];
 		};
+		// A level's chest is taken from the pool when its episode needs one: the prefab holds none.
+		Engine.PrefabValues["Level"] = g => { UnityEngine.Object.DestroyImmediate(g.GetComponent<LevelItem>().jewelBox.gameObject); Field(g, "jewelBox", null); };
+		// Each of the chest's sprites sits in the object of its state.
+		Engine.PrefabValues["JewelBox"] = g =>
+		{
+			var box = g.GetComponent<JewelBox>();
+			box.idleBox.transform.SetParent(box.jewelBoxIdle.transform, false);
+			box.openingBox.transform.SetParent(box.jewelBoxOpening.transform, false);
+			box.openedBox.transform.SetParent(box.jewelBoxOpened.transform, false);
+		};
 		Engine.PrefabValues["WeekendQuestAlertPopup"] = g => Entries(g, "WeekendQuestAlertPopupHandler", "rewardItems", 2);
 		if (!Engine.ScriptAssemblies.Contains(typeof(EmptyScene).Assembly)) Engine.ScriptAssemblies.Add(typeof(EmptyScene).Assembly);
 		Engine.BuildList["Empty"] = new[] { new SceneRoot("Empty", "EmptyScene") };
@@ -94,12 +104,24 @@ public static class BuildList
 		}
 	}
 
-	/// <summary>The world map holds one map section per theme, each with its theme index.</summary>
+	/// <summary>The world map holds one map section per theme, each with its theme index, stacked
+	/// along y in theme order. Its bottom and top markers bound the scroll heights that show it:
+	/// the view stands 7 below the level it is moved to.</summary>
 	static void WorldSceneValues(GameObject root)
 	{
 		Entries(root, "WorldSceneHandler", "themeObjs", 25);
 		var sections = root.GetComponentsInChildren<WorldMapTheme>(true);
-		for (int i = 0; i < sections.Length; i++) sections[i].themeIndex = i;
+		float y = 0f;
+		for (int i = 0; i < sections.Length; i++)
+		{
+			sections[i].themeIndex = i;
+			sections[i].Init();
+			float height = sections[i].levelPositions.Max(p => p.y) + 3f;
+			sections[i].transform.localPosition = new Vector3(0f, y, 0f);
+			sections[i].bottom.transform.localPosition = new Vector3(0f, -7f, 0f);
+			sections[i].top.transform.localPosition = new Vector3(0f, height - 7f, 0f);
+			y += height;
+		}
 	}
 }
 

@@ -81,6 +81,9 @@ public class CalendarPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 		PlayerPrefs.Save();
 		if (JPMAlarm.HasReceiveDaily)
 			JPMAlarm.RegisterDaily();
+		// The map's overlay skips coin updates while this popup is open: it is told here.
+		Scene.SendMessage<WorldOverlayHandler>("UpdateCoinCountInfo");
+		Scene.SendMessage<WorldOverlayHandler>("SetItemInventory");
 
 		Scene.ClosePopup("CalendarPopup");
 	}

@@ -118,4 +118,28 @@ public class WorldTests : WorldTest
 		Assert.NotEqual("EpisodeClearPopup", Scene.CurrentPopup().name);
 		Assert.Equal(50, Wallet.GetItemCount("coin"));
 	}
+
+	[Fact]
+	public void AThemeChosenOnTheMinimapStaysShown()
+	{
+		Cleared(180, 3);
+		EnterWorld();
+		CloseUntil("none");
+		Player.Command("tap MinimapItem@T04.OnClickButton");
+		Engine.Run(3f);
+		var shown = UnityEngine.Object.FindObjectsOfType<LevelItem>().Select(l => int.Parse(l.number.text)).ToList();
+		Assert.Equal(46, shown.Min());
+		Assert.Equal(135, shown.Max());
+	}
+
+	[Fact]
+	public void TheMapShowsTheCoinsThatTheStartUpCalendarPays()
+	{
+		Cleared(12, 3);
+		EnterWorld();
+		CloseUntil("CalendarPopup");
+		Player.Command("tap CalendarPopupHandler.OnClickGet btnGet");
+		Assert.Equal(20, Wallet.GetItemCount("coin"));
+		Assert.Equal("20", Live<WorldOverlayHandler>().coinCount.text);
+	}
 }
