@@ -59,34 +59,23 @@ public static class QuestHelper
 		return (t.DayOfWeek == DayOfWeek.Friday && t.Hour >= 18) || t.DayOfWeek == DayOfWeek.Saturday || t.DayOfWeek == DayOfWeek.Sunday;
 	}
 
-	static T Load<T>(string key) where T : new()
-	{
-		var text = PlayerPrefs.GetString(key, "");
-		return text == "" ? new T() : JsonReader.Deserialize<T>(text);
-	}
-
-	static void Save(string key, object state)
-	{
-		PlayerPrefs.SetString(key, JsonWriter.Serialize(state));
-		PlayerPrefs.Save();
-	}
-
 	#region Weekend
 	/// <summary>Reads the progress; a new week's event starts from nothing.</summary>
 	public static void Init()
 	{
-		weekend = Load<WeekendState>(WeekendKey);
+		weekend = Data.Level.LoadContext<WeekendState>(WeekendKey);
 		var week = WeekStart.ToString("yyyyMMdd");
 		if (weekend.week != week)
 		{
 			weekend = new WeekendState { week = week };
-			Save(WeekendKey, weekend);
+			Data.Level.SaveContext(WeekendKey, weekend);
 		}
 	}
 
 	static WeekendState Weekend { get { if (weekend == null) Init(); return weekend; } }
 
-	public static bool IsShowWeekendQuest() { return IsWeekend(DateTime.Now); }
+	/// <summary>The weekend quest opens at 23 cleared levels, as the map's weekend timer does.</summary>
+	public static bool IsShowWeekendQuest() { return IsWeekend(DateTime.Now) && DataContainer<Data.Root>.Data.TotalClearedLevelCount >= 23; }
 
 	public static Data.WeekendEvent GetEvent() { return Defs.weekendEvents[GetWeeks() % Defs.weekendEvents.Length]; }
 
@@ -115,7 +104,7 @@ public static class QuestHelper
 			state.questNumber++;
 		}
 		if (state.questNumber == quests.Length) state.collectCount = 0;
-		Save(WeekendKey, state);
+		Data.Level.SaveContext(WeekendKey, state);
 	}
 
 	public static string GetSpriteName(int blockNumber, int color)
@@ -136,19 +125,20 @@ public static class QuestHelper
 	public static void ShownNewWeekendQuest()
 	{
 		Weekend.shown = true;
-		Save(WeekendKey, weekend);
+		Data.Level.SaveContext(WeekendKey, weekend);
 	}
 
 	/// <summary>A quest is done whose reward is not claimed.</summary>
 	public static bool HasReward() { return Weekend.rewardedCount < Weekend.questNumber; }
 
-	public static bool IsGetWeekendQuestAllReward() { return Weekend.rewardedCount >= GetEvent().quests.Length; }
+	/// <summary>All rewards are taken once the last quest is reached: no quest follows it.</summary>
+	public static bool IsGetWeekendQuestAllReward() { return Weekend.questNumber >= GetEvent().quests.Length; }
 
 	/// <summary>Marks the rewards of the quests done as claimed.</summary>
 	public static void SetRewardValue()
 	{
 		Weekend.rewardedCount = weekend.questNumber;
-		Save(WeekendKey, weekend);
+		Data.Level.SaveContext(WeekendKey, weekend);
 	}
 	#endregion
 
@@ -156,7 +146,7 @@ public static class QuestHelper
 	/// <summary>Reads the progress; a new week's quest takes five levels among those cleared.</summary>
 	public static void WeekdaysInit()
 	{
-		weekdays = Load<WeekdaysState>(WeekdaysKey);
+		weekdays = Data.Level.LoadContext<WeekdaysState>(WeekdaysKey);
 		var week = WeekStart.ToString("yyyyMMdd");
 		if (weekdays.week == week && weekdays.levels.Length == 5) return;
 		var rng = new System.Random(GetWeeks());
@@ -164,12 +154,14 @@ public static class QuestHelper
 		var picked = new SortedSet<int>();
 		while (picked.Count < 5) picked.Add(rng.Next(1, cleared + 1));
 		weekdays = new WeekdaysState { week = week, levels = picked.ToArray(), states = new[] { 1, 0, 0, 0, 0 } };
-		Save(WeekdaysKey, weekdays);
+		Data.Level.SaveContext(WeekdaysKey, weekdays);
 	}
 
-	static WeekdaysState Weekdays { get { if (weekdays == null) WeekdaysInit(); return weekdays; } }
+	/// <summary>The progress, read again once its week is over.</summary>
+	static WeekdaysState Weekdays { get { if (weekdays == null || weekdays.week != WeekStart.ToString("yyyyMMdd")) WeekdaysInit(); return weekdays; } }
 
-	public static bool IsShowWeekdaysQuest() { return !IsWeekend(DateTime.Now); }
+	/// <summary>The weekday quest opens at 50 cleared levels, as the map's weekday timer does.</summary>
+	public static bool IsShowWeekdaysQuest() { return !IsWeekend(DateTime.Now) && DataContainer<Data.Root>.Data.TotalClearedLevelCount >= 50; }
 
 	public static bool GetIsShowWeekdaysQuest() { return IsShowWeekdaysQuest(); }
 
@@ -178,7 +170,7 @@ public static class QuestHelper
 	public static void ShownNewWeekdaysQuest()
 	{
 		Weekdays.shown = true;
-		Save(WeekdaysKey, weekdays);
+		Data.Level.SaveContext(WeekdaysKey, weekdays);
 	}
 
 	public static bool IsGetWeekdaysQuestReward() { return Weekdays.rewarded; }
@@ -195,7 +187,7 @@ public static class QuestHelper
 	public static void SaveWeekdaysQuestLevelInfo(int num, int state)
 	{
 		Weekdays.states[num] = state;
-		Save(WeekdaysKey, weekdays);
+		Data.Level.SaveContext(WeekdaysKey, weekdays);
 	}
 
 	/// <summary>A failed level sends the quest back to its first level.</summary>
@@ -203,7 +195,7 @@ public static class QuestHelper
 	{
 		Weekdays.fails++;
 		weekdays.states = new[] { 1, 0, 0, 0, 0 };
-		Save(WeekdaysKey, weekdays);
+		Data.Level.SaveContext(WeekdaysKey, weekdays);
 	}
 
 	public static int GetWeekdaysQuestFailCount() { return Weekdays.fails; }
@@ -214,7 +206,7 @@ public static class QuestHelper
 	public static void SaveWeekdaysQuestGetReward()
 	{
 		Weekdays.rewarded = true;
-		Save(WeekdaysKey, weekdays);
+		Data.Level.SaveContext(WeekdaysKey, weekdays);
 	}
 
 	/// <summary>Friday 18:00, when the weekend starts.</summary>

@@ -252,6 +252,7 @@ public class WeekdaysQuestPlaySceneHandler : MonoBehaviour, IGameScene, IHandler
                 ChangeScene("WeekdaysQuestScene", "MOVE");
                 break;
             case CLEAR_RESULT.NEXT_LEVEL:
+            case CLEAR_RESULT.REPLAY:
                 ChangeScene("WeekdaysQuestScene", "READY");
                 break;
         }

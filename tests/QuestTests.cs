@@ -61,24 +61,41 @@ public class QuestTests : PlayerTest
 
 public class WeekendQuestTests : WorldTest
 {
+	static string[] Popups() { return Scene.OpenPopups().Concat(Scene.QueuedPopups()).ToArray(); }
+
 	[Fact]
-	public void ClaimingAFinishedWeekendQuestAddsBothRewardsOnce()
+	public void QuestsWaitForTheirUnlockLevels()
+	{
+		Cleared(10, 3);
+		EnterWorld();
+		Assert.DoesNotContain("WeekendQuestPopup", Popups());
+		Assert.DoesNotContain("WeekdaysQuestPopup", Popups());
+	}
+
+	/// <summary>The last quest of the event is claimed: on a weekend the map offers it, on other
+	/// days its alert is shown as the map shows it.</summary>
+	[Fact]
+	public void ClaimingTheLastWeekendQuestAddsItsRewardsOnceAndOffersNoFurtherQuest()
 	{
 		var monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
-		PlayerPrefs.SetString("QuestHelper.Weekend", "{\"week\":\"" + monday.ToString("yyyyMMdd") + "\",\"questNumber\":1,\"collectCount\":5,\"totalCount\":35,\"rewardedCount\":0,\"shown\":true}");
+		PlayerPrefs.SetString("QuestHelper.Weekend", "{\"week\":\"" + monday.ToString("yyyyMMdd") + "\",\"questNumber\":3,\"collectCount\":0,\"totalCount\":100,\"rewardedCount\":2,\"shown\":true}");
+		Cleared(30, 3);
 		QuestHelper.Init();
-		Assert.True(QuestHelper.HasReward());
-		var rewards = QuestHelper.GetEvent().quests[0].rewardItems;
-		Player.Start();
-		Scene.ShowPopup("WeekendQuestAlertPopup", WEEKEND_QUEST_ALERT_TYPE.QUEST_COMPLETE);
-		Engine.Run(1f);
+		var rewards = QuestHelper.GetEvent().quests[2].rewardItems;
+		// What the map reads as it queues the alert: no quest is left to offer after it.
+		Assert.True(QuestHelper.IsGetWeekendQuestAllReward());
+		EnterWorld();
+		if (!QuestHelper.IsShowWeekendQuest()) Scene.ShowPopup("WeekendQuestAlertPopup", WEEKEND_QUEST_ALERT_TYPE.QUEST_COMPLETE);
+		CloseUntil("WeekendQuestAlertPopup");
 		Player.Command("tap WeekendQuestAlertPopupHandler.CoOnClickGet jewelBox/jewelBoxIdle");
 		Player.Command("tap WeekendQuestAlertPopupHandler.CoOnClickGet jewelBox/jewelBoxIdle");
 		Engine.Run(8f);
-		Assert.False(Scene.IsPopupOpen());
+		Assert.DoesNotContain("WeekendQuestAlertPopup", Popups());
+		Assert.DoesNotContain("WeekendQuestPopup", Popups());
 		foreach (var r in rewards)
 			Assert.Equal(r.rewardCount, Wallet.GetItemCount(CalendarPopupHandler.GetRewardKey((CALENDAR_ITEM_TYPE)r.typeNumber)));
 		Assert.False(QuestHelper.HasReward());
-		Assert.False(QuestHelper.IsGetWeekendQuestAllReward());
+		Assert.True(QuestHelper.IsGetWeekendQuestAllReward());
+		Assert.Empty(Engine.Errors);
 	}
 }
