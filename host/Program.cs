@@ -300,8 +300,8 @@ public static class Player
 		return swapped ? "" : "no swap";
 	}
 
-	/// <summary>The board as rows of letters: the first letter of each jewel's colour, T for a
-	/// treasure, * for another piece, . for an empty cell, # for a cell a panel fills (a jam jar,
+	/// <summary>The board as rows of letters: the first letter of each jewel's colour (in lower case
+	/// for a chameleon), T for a treasure, * for another piece, . for an empty cell, # for a cell a panel fills (a jam jar,
 	/// a lava cake plate) and a space for a hole.</summary>
 	static string BoardText(GameManager gm)
 	{
@@ -313,7 +313,7 @@ public static class Player
 			for (int x = 0; x < GameManager.Width; x++)
 			{
 				var b = gm[x, y];
-				char c = b.PND is EmptyPanel ? ' ' : !b.Panel.IsFillable() ? '#' : !b.IsFilled ? '.' : b.PD is NormalPiece ? ((COLOR_TYPE)b.Piece.ColorIndex).ToString()[0] : b.PD is TreasurePiece ? 'T' : '*';
+				char c = b.PND is EmptyPanel ? ' ' : !b.Panel.IsFillable() ? '#' : !b.IsFilled ? '.' : b.PD is NormalPiece ? ((COLOR_TYPE)b.Piece.ColorIndex).ToString()[0] : b.PD is ChameleonPiece ? char.ToLower(((COLOR_TYPE)b.Piece.ColorIndex).ToString()[0]) : b.PD is TreasurePiece ? 'T' : '*';
 				sb.Append(c);
 			}
 			sb.AppendLine();

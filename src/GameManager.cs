@@ -147,7 +147,7 @@ public class GameManager : MonoBehaviour
 			if (!b.Panel.IsFillable()) continue;
 			int n = Number(level.pieces, b.Y * Width + b.X, PieceTypes.Length);
 			var pd = PieceTypes[n];
-			MakePiece(b, pd, pd is NormalPiece ? SafeColor(b) : 0);
+			MakePiece(b, pd, pd.IsMatchable ? SafeColor(b, -1) : 0);
 		}
 		if (!HasPossibleMove()) Shuffle();
 		ShowBound();
@@ -197,10 +197,9 @@ public class GameManager : MonoBehaviour
 		BMPool.Abandon(go);
 	}
 
-	/// <summary>A lava cake baked: one fewer to go, and the board plays on from its new pieces.</summary>
+	/// <summary>A baked lava cake's pieces are in: the board plays on from them.</summary>
 	public void CakeBaked()
 	{
-		CakeCount = Mathf.Max(0, CakeCount - 1);
 		Settle(1);
 		CheckEnd();
 	}
@@ -317,21 +316,19 @@ public class GameManager : MonoBehaviour
 		return colors[random.Next(colors.Count)];
 	}
 
-	// A colour that makes no line with the pieces left of and above the cell.
-	int SafeColor(Board b)
+	// A colour, other than the one excluded, that makes no line with the pieces round the cell.
+	int SafeColor(Board b, int exclude)
 	{
-		var colors = colorIndices.Where(c => !Makes(b, c, -1, 0) && !Makes(b, c, 0, -1)).ToList();
-		return colors.Count > 0 ? colors[random.Next(colors.Count)] : GetRandomColorIndex(-1);
+		var colors = colorIndices.Where(c => c != exclude && Run(b, c, -1, 0) + Run(b, c, 1, 0) < 2 && Run(b, c, 0, -1) + Run(b, c, 0, 1) < 2).ToList();
+		return colors.Count > 0 ? colors[random.Next(colors.Count)] : GetRandomColorIndex(exclude);
 	}
 
-	bool Makes(Board b, int color, int dx, int dy)
+	// How many pieces of the colour follow the cell in the direction.
+	int Run(Board b, int color, int dx, int dy)
 	{
-		for (int i = 1; i <= 2; i++)
-		{
-			int x = b.X + dx * i, y = b.Y + dy * i;
-			if (x < 0 || y < 0 || !boards[x, y].IsFilled || !boards[x, y].PD.IsMatchable || boards[x, y].Piece.ColorIndex != color) return false;
-		}
-		return true;
+		int n = 0;
+		for (int x = b.X + dx, y = b.Y + dy; x >= 0 && y >= 0 && x < Width && y < Height && SameColor(boards[x, y], color); x += dx, y += dy) n++;
+		return n;
 	}
 	#endregion
 
@@ -355,7 +352,8 @@ public class GameManager : MonoBehaviour
 
 		Swap(a, b);
 		var matched = FindMatches();
-		if (matched.Count == 0)
+		// The swap stands only when it makes a line through one of the two cells.
+		if (!matched.Contains(a) && !matched.Contains(b))
 		{
 			Swap(a, b);
 			BMSoundHelper.Play("change_block");
@@ -365,8 +363,22 @@ public class GameManager : MonoBehaviour
 		if (JMFRelay.OnPlayerMove != null) JMFRelay.OnPlayerMove();
 		Clear(matched, 1);
 		Settle(2);
+		ChangeChameleons();
 		CheckEnd();
 		return true;
+	}
+
+	// After each move every chameleon takes its next colour, one that makes no line.
+	void ChangeChameleons()
+	{
+		foreach (var b in Boards)
+		{
+			if (!b.IsFilled || !(b.PD is ChameleonPiece)) continue;
+			var chameleon = b.Piece.GO.GetComponent<Chameleon>();
+			chameleon.NextIndex = SafeColor(b, b.Piece.ColorIndex);
+			b.Piece.ColorIndex = chameleon.NextIndex;
+			chameleon.ChangeColor(chameleon.NextIndex);
+		}
 	}
 
 	void Swap(Board a, Board b)
@@ -401,7 +413,12 @@ public class GameManager : MonoBehaviour
 
 	static bool SameColor(Board a, Board b)
 	{
-		return a.IsFilled && b.IsFilled && a.PD.IsMatchable && b.PD.IsMatchable && a.Piece.ColorIndex == b.Piece.ColorIndex;
+		return a.IsFilled && SameColor(b, a.PD.IsMatchable ? a.Piece.ColorIndex : -1);
+	}
+
+	static bool SameColor(Board b, int color)
+	{
+		return b.IsFilled && b.PD.IsMatchable && b.Piece.ColorIndex == color;
 	}
 
 	// Clears the cells, counts what they held toward the goals, hits the panels round them, and
@@ -418,7 +435,9 @@ public class GameManager : MonoBehaviour
 				JewelMatchCounts[b.Piece.ColorIndex]++;
 				collected[b.Piece.ColorIndex]++;
 				EffectManager.ins.CrashNormalBlock(b.Position, b.Piece.ColorIndex);
-				BMPool.GetItem<BlockPoint>("BlockPoint", transform).ShowPoint(b.Piece.ColorIndex, ScorePerPiece * cascade);
+				var point = BMPool.GetItem<BlockPoint>("BlockPoint", transform);
+				point.transform.localPosition = b.LocalPosition;
+				point.ShowPoint(b.Piece.ColorIndex, ScorePerPiece * cascade);
 			}
 			b.PD.ShowDestroyEffect(b.Piece, null);
 			RemovePiece(b);
@@ -539,7 +558,7 @@ public class GameManager : MonoBehaviour
 		for (int tries = 0; tries < 100; tries++)
 		{
 			foreach (var b in cells) RemovePiece(b);
-			foreach (var b in cells) MakePiece(b, PieceTypes[0], SafeColor(b));
+			foreach (var b in cells) MakePiece(b, PieceTypes[0], SafeColor(b, -1));
 			if (HasPossibleMove()) return;
 		}
 	}

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>A plate holding a lava cake: nothing enters it; each move allows one hit from a match
 /// next to it, and the cake that fills up bakes (LavaCakePlate turns pieces into the level's
 /// spreader piece), which counts toward the cake goal.</summary>
@@ -25,8 +27,12 @@ public class LavaCakePlatePanel : PanelDefinition
 	{
 		var plate = panel.Visual as LavaCakePlate;
 		if (plate == null || plate.lavaCake == null) return false;
-		bool bakes = plate.lavaCake.Durability == 1;
-		plate.DestroyPanel(panel, () => { if (bakes && plate.lavaCake.Durability == 4) JMFUtils.GM.CakeBaked(); });
+		bool full = plate.lavaCake.Durability == 1, bakes = false;
+		plate.DestroyPanel(panel, () => { if (bakes) JMFUtils.GM.CakeBaked(); });
+		// The hit that takes the cake from 1 to 0 bakes it: it counts at once, and the board plays
+		// on from the baked pieces once they are in, even if the next move fills the cake again.
+		bakes = full && plate.lavaCake.Durability == 0;
+		if (bakes) JMFUtils.GM.CakeCount = Mathf.Max(0, JMFUtils.GM.CakeCount - 1);
 		return true;
 	}
 }

@@ -702,11 +702,12 @@ public class PlayReadyPopupHandler : MonoBehaviour, IPopupWnd
             if (result)
             {
                 int itemIndex = this.GetRewardBoosterIndex();
-                // Slot indices here match the slot order set by ArrangeBoosterItem.
+                // ArrangeBoosterItem puts the highest unlocked booster in slot 0, so the reward is
+                // the type of the booster in the chosen slot, not the slot's index.
                 PriveLio.Diagnostics.Debugger.Assert(itemIndex != -1, "PlayReadyPopup::Reward item index is wrong");
 
                 Debug.Log("pickIndex : " + itemIndex);
-                REWARD_ITEM_TYPE type = this.GetRewardItemTypeByIndex(itemIndex);
+                REWARD_ITEM_TYPE type = this.GetRewardItemTypeByIndex((int)this.items[itemIndex].type);
 
 
                 var item = new RewardItem() { Count = 1, Title = "Free Booster", Description = "Thanks for watching the ad!\nThis will help you to win!", Type = type, From = "RewardAds" };

@@ -68,10 +68,14 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		ShowPausePopup();
 	}
 
-	/// <summary>The board is built, then the goals show on the ribbon, then play starts.</summary>
+	/// <summary>The board is built, then the goals show on the ribbon, then play starts. A new
+	/// game has used no continues, and the level is the one last played.</summary>
 	private void ReadyGame()
 	{
 		GM.Reset(level, false);
+		GM.CountinueCount = 0;
+		DataContainer<Data.Root>.Data.gameData.record.RecentPlayedLevel = level.GlobalIndex;
+		DataContainer<Data.Root>.Data.gameData.SaveContext();
 
 		var ribbonInfo = new RibbonInfo();
 		ribbonInfo.type = RIBBON_TYPE.MISSION;
@@ -124,7 +128,6 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 			level.SaveContext();
 
 			var root = DataContainer<Data.Root>.Data;
-			root.gameData.record.RecentPlayedLevel = level.GlobalIndex;
 			root.gameData.record.TotalClearedLevelCount = root.TotalClearedLevelCount;
 			root.gameData.SaveContext();
 			LeaderBoardReporter.ReportBestScore(false, score);
@@ -191,7 +194,6 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 
 	private void ShowFailPopup()
 	{
-		GM.CountinueCount = 0;
 		var info = new FailInfo();
 		info.level = level;
 		Scene.ShowPopup("FailPopup", info, delegate (object param) {

@@ -49,7 +49,7 @@ public class BoardTests : WorldTest
 	}
 
 	[Fact]
-	public void LavaCakePlateConvertsPiecesWhenItReachesZero()
+	public void LavaCakeCountsOnceBakedEvenWhenTheNextMoveHitsItAtOnce()
 	{
 		Play(4);
 		var cell = GM[4, 4];
@@ -62,9 +62,26 @@ public class BoardTests : WorldTest
 		}
 		Assert.Equal(0, plate.lavaCake.Durability);
 		var before = GM.Boards.Where(b => b.IsFilled).Select(b => b.Piece).ToList();
+		// The next swap, half a second later, hits the cake again while it bakes.
+		Engine.Run(0.6f);
+		JMFRelay.OnPlayerMove();
+		cell.PND.Hit(cell.Panel);
 		Engine.Run(2f);
-		Assert.Equal(4, plate.lavaCake.Durability);
-		Assert.Equal(4, GM.Boards.Count(b => b.IsFilled && !before.Contains(b.Piece)) >= 4 ? 4 : -1);
+		Assert.Equal(3, plate.lavaCake.Durability);
+		Assert.True(GM.Boards.Count(b => b.IsFilled && !before.Contains(b.Piece)) >= 4);
 		Assert.Equal(0, GM.CakeCount);
+	}
+
+	[Fact]
+	public void DealsHoldNoLine()
+	{
+		Play(5);
+		for (int i = 0; i < 20; i++)
+		{
+			Assert.Empty(GM.FindMatches());
+			Player.Command("back");
+			Player.Command("tap PausePopupHandler.OnClickRestart");
+			Engine.Run(3f);
+		}
 	}
 }

@@ -59,6 +59,8 @@ public class PlayTests : WorldTest
 	public void AMatchingSwapClearsScoresAndCostsAMoveAndOneThatDoesNotIsUndone()
 	{
 		Play(Root.themes[0].levels[0]);
+		// A line elsewhere on the board does not keep a swap that makes none of its own.
+		foreach (var b in new[] { GM[0, 8], GM[1, 8], GM[2, 8] }) b.Piece.ColorIndex = GM[3, 8].Piece.ColorIndex == 0 ? 1 : 0;
 		var before = Enumerable.Range(0, 81).Select(i => GM[i % 9, i / 9].Piece.ColorIndex).ToArray();
 		Assert.Equal("no swap", Player.Command(FindSwipe(false)));
 		Assert.Equal(before, Enumerable.Range(0, 81).Select(i => GM[i % 9, i / 9].Piece.ColorIndex));
@@ -111,5 +113,21 @@ public class PlayTests : WorldTest
 		Assert.True(Root.themes[0].levels[1].Opened);
 		CloseUntil("ClearPopup");
 		Assert.Equal("ClearPopup", Scene.CurrentPopup().name);
+	}
+
+	[Fact]
+	public void TheFreeBoosterIsTheOneInTheChosenSlot()
+	{
+		Cleared(10, 3);
+		Root.themes[0].levels[10].record.StraightFailCount = 1;
+		Root.themes[0].levels[10].SaveContext();
+		Root.gameData.record.RecentPlayedLevel = 11;
+		Root.gameData.SaveContext();
+		EnterWorld();
+		CloseUntil("none");
+		Player.Command("tap LevelItem@11.OnClick");
+		Player.Command("tap PlayReadyPopupHandler.OnClickRewardVideoButton");
+		Assert.Equal(1, Wallet.GetItemCount("extra_move"));
+		Assert.Equal(0, Wallet.GetItemCount("bomb_lollipop"));
 	}
 }

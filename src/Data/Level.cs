@@ -87,7 +87,7 @@ namespace Data
 			}
 		}
 
-		// Goal totals, counted by the game core from the board it builds.
+		// Goal totals, counted from the panels and pieces as the level is loaded (CountGoals).
 		[JsonIgnore] public int backlayersCount { get; set; }
 		[JsonIgnore] public int SnowmanCount { get; set; }
 		[JsonIgnore] public int CageCount { get; set; }
@@ -96,6 +96,26 @@ namespace Data
 		[JsonIgnore] public int RandomChangerCount { get; set; }
 		[JsonIgnore] public int CakeCount { get; set; }
 		#endregion
+
+		/// <summary>Counts the goals the level's cells hold: snowmen, cages and colour icings (panels
+		/// 5, 6, 7), lava cakes (panel 3 whose info is 0, the cell that holds the cake), time bombs and
+		/// mystery hats (pieces 8, 9). No kind makes an under-layer.</summary>
+		public void CountGoals()
+		{
+			int index;
+			for (int i = 0; i < panels.Length; i++)
+			{
+				if (panels[i] == 5) SnowmanCount++;
+				else if (panels[i] == 6) CageCount++;
+				else if (panels[i] == 7) ColorMatchblockerCount++;
+				else if (panels[i] == 3 && !(i < panelInfos.Length && int.TryParse(panelInfos[i], out index) && index != 0)) CakeCount++;
+			}
+			foreach (int piece in pieces)
+			{
+				if (piece == 8) MoveBombCount++;
+				else if (piece == 9) RandomChangerCount++;
+			}
+		}
 
 		/// <summary>Keeps the record in PlayerPrefs.</summary>
 		public void SaveContext() { SaveContext("Data.Level." + GlobalIndex, record); }

@@ -50,6 +50,7 @@ namespace DataBuilder
 						level.Index = levels.Count;
 						level.GlobalIndex = global;
 						level.Previous = previous;
+						level.CountGoals();
 						previous = level;
 						levels.Add(level);
 						episode.levels.Add(level);
