@@ -24,7 +24,7 @@ public class CloudTests : WorldTest
 	}
 
 	[Fact]
-	public void SaveThenLoadBringsTheSavedProgressBack()
+	public void SaveThenLoadInTheNextStartBringsTheSavedProgressBack()
 	{
 		Connect();
 		Assert.Equal("DataSyncSaveLoadPopup", Scene.CurrentPopup().name);
@@ -34,8 +34,14 @@ public class CloudTests : WorldTest
 		Assert.Equal("DataSyncSuccessPopup", Scene.CurrentPopup().name);
 		Tap("DataSyncSuccessPopupHandler.OnClickOK");
 
+		// The game is started again, with other progress: the device keeps the sign-in.
+		Player.Quit();
+		Engine.Reset();
+		Wallet.Load();
 		Cleared(5, 1);
 		Wallet.Use("coin", 70);
+		EnterWorld();
+		CloseUntil("none");
 		Tap("WorldOverlayHandler.OnClickDataSync");
 		Tap("DataSyncSaveLoadPopupHandler.OnClickLoad");
 		Assert.Equal("Stage_3", Find<DataSyncPopupHandler>().loadTexts[3].text);

@@ -1,8 +1,10 @@
 // Stand-in for the Facebook SDK (Facebook.Unity): sign-in answers with a local user whose id is the
-// setting FACEBOOK_USER_ID ("local-user" when unset; an empty value makes the sign-in fail). The
-// Graph API answers "me" with that user's profile.
+// setting FACEBOOK_USER_ID ("local-user" when unset; an empty value makes the sign-in fail). As on
+// a device, the token is kept (a file under Application.persistentDataPath) from one start to the
+// next, until logout. The Graph API answers "me" with that user's id.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -49,9 +51,12 @@ namespace Facebook.Unity
 			get { var id = Environment.GetEnvironmentVariable("FACEBOOK_USER_ID"); return id == null ? "local-user" : id.Trim(); }
 		}
 
+		static string TokenFile { get { return Path.Combine(Application.persistentDataPath, "facebook-token.txt"); } }
+
 		public static void Init(InitDelegate onInitComplete)
 		{
 			IsInitialized = true;
+			if (File.Exists(TokenFile)) AccessToken.CurrentAccessToken = new AccessToken(File.ReadAllText(TokenFile));
 			if (onInitComplete != null) onInitComplete();
 		}
 
@@ -62,12 +67,20 @@ namespace Facebook.Unity
 			var result = new Result();
 			var id = UserSetting;
 			if (id.Length == 0) result.Error = "The sign-in failed.";
-			else result.AccessToken = AccessToken.CurrentAccessToken = new AccessToken(id);
+			else
+			{
+				result.AccessToken = AccessToken.CurrentAccessToken = new AccessToken(id);
+				File.WriteAllText(TokenFile, id);
+			}
 			result.RawResult = result.Error == null ? "{\"user_id\":\"" + id + "\"}" : "";
 			if (callback != null) callback(result);
 		}
 
-		public static void LogOut() { AccessToken.CurrentAccessToken = null; }
+		public static void LogOut()
+		{
+			AccessToken.CurrentAccessToken = null;
+			File.Delete(TokenFile);
+		}
 
 		/// <summary>Answers "me" for the signed-in user; other queries and a signed-out user get an error.</summary>
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
@@ -75,8 +88,7 @@ namespace Facebook.Unity
 			var result = new Result();
 			if (!IsLoggedIn) result.Error = "Not signed in.";
 			else if (!query.StartsWith("me")) result.Error = "Unsupported query: " + query;
-			else result.RawResult = "{\"id\":\"" + AccessToken.CurrentAccessToken.UserId + "\",\"first_name\":\"Local\",\"last_name\":\"Player\","
-				+ "\"picture\":{\"data\":{\"is_silhouette\":true,\"url\":\"\"}}}";
+			else result.RawResult = "{\"id\":\"" + AccessToken.CurrentAccessToken.UserId + "\"}";
 			if (callback != null) callback(result);
 		}
 	}

@@ -1,5 +1,6 @@
 // Stand-in for the Firebase SDK (App, Analytics, Messaging, Auth, Storage). Auth signs in the
-// Facebook stand-in's user; Storage keeps files in a local folder, the setting
+// Facebook stand-in's user and, as on a device, keeps that user (a file under
+// Application.persistentDataPath) from one start to the next, until sign-out; Storage keeps files in a local folder, the setting
 // FIREBASE_STORAGE_PATH (by default "cloud" under Application.persistentDataPath), with the size
 // limit and the "object not found" error its callers check; analytics and messaging only record.
 using System;
@@ -77,7 +78,30 @@ namespace Firebase.Auth
 	{
 		static FirebaseAuth instance;
 		public static FirebaseAuth DefaultInstance { get { return instance ?? (instance = new FirebaseAuth()); } }
-		public FirebaseUser CurrentUser { get; private set; }
+		FirebaseUser user;
+		bool read;
+
+		FirebaseAuth() { UnityEngine.StandIn.Engine.Resetting += () => { user = null; read = false; }; }
+
+		static string UserFile { get { return Path.Combine(Application.persistentDataPath, "firebase-user.txt"); } }
+
+		/// <summary>The signed-in user, read from the device at the first look after a start.</summary>
+		public FirebaseUser CurrentUser
+		{
+			get
+			{
+				if (!read && File.Exists(UserFile)) user = new FirebaseUser(File.ReadAllText(UserFile));
+				read = true;
+				return user;
+			}
+			private set
+			{
+				user = value;
+				read = true;
+				if (value == null) File.Delete(UserFile);
+				else File.WriteAllText(UserFile, value.UserId);
+			}
+		}
 
 		/// <summary>A Facebook token ("fb:" and the user's id) signs in the user "fb-" plus that id.</summary>
 		public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential)
