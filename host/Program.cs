@@ -389,6 +389,12 @@ public static class Program
 			else lines.Add(args[i]);
 		}
 		Engine.SceneLoaded += name => Console.WriteLine("(scene " + name + " loaded)");
+		// The device's region, language and network, as a phone has them (README, Settings).
+		SystemLanguage language;
+		NetworkReachability network;
+		Engine.Region = Environment.GetEnvironmentVariable("DEVICE_REGION") ?? "";
+		if (Enum.TryParse(Environment.GetEnvironmentVariable("DEVICE_LANGUAGE"), true, out language)) Engine.Language = language;
+		if (Enum.TryParse(Environment.GetEnvironmentVariable("DEVICE_NETWORK"), true, out network)) Engine.Reachability = network;
 		Player.Start(scene);
 		IEnumerable<string> input = lines.Count > 0 ? lines : ReadLines(Console.In);
 		foreach (var line in input)

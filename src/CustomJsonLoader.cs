@@ -309,6 +309,8 @@ public class CustomJsonLoader : MonoBehaviour
 
                 ChgIntegrationregenPiece(_Returnlevel);
 
+                ChgIntegrationIndex(_Returnlevel);
+
                 ChgblockSpreaderGeneratePieceIndex(_Returnlevel);
 
                 string stringbuf = customSerialize.FixDataCustomSerialize(_Returnlevel);

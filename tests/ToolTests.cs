@@ -16,9 +16,13 @@ public class ToolTests : PlayerTest
 		Directory.CreateDirectory(to);
 	}
 
-	void Write(int n, int[] specific, int spreader)
+	/// <summary>A level file whose fifth cell holds the piece and the panel.</summary>
+	void Write(int n, int[] specific, int spreader, int piece = 0, int panel = 0)
 	{
-		File.WriteAllText(Path.Combine(from, n + ".txt"), JsonWriter.Serialize(new Data.Level { pieces = new int[81], panels = new int[81], specificBlockGenerate = specific, blockSpreaderGeneratePiece = spreader }));
+		var level = new Data.Level { pieces = new int[81], panels = new int[81], panelInfos = Enumerable.Repeat("", 81).ToArray(), specificBlockGenerate = specific, blockSpreaderGeneratePiece = spreader };
+		level.pieces[4] = piece;
+		level.panels[4] = panel;
+		File.WriteAllText(Path.Combine(from, n + ".txt"), JsonWriter.Serialize(level));
 	}
 
 	void Convert(int count)
@@ -29,13 +33,15 @@ public class ToolTests : PlayerTest
 	}
 
 	[Fact]
-	public void ConverterRemapsSpecificPiecesAndTheSpreaderPieceAndWritesTheFile()
+	public void ConverterRemapsPiecesPanelsSpecificPiecesAndTheSpreaderPieceAndWritesTheFile()
 	{
-		Write(1, new[] { 15, 4, 29, 2, 0, 9, 99, 1 }, 28);
+		Write(1, new[] { 15, 4, 29, 2, 0, 9, 99, 1 }, 28, 5, 23);
 		Convert(1);
 		var level = JsonReader.Deserialize<Data.Level>(File.ReadAllText(Path.Combine(to, "1.txt")));
 		Assert.Equal(new[] { 5, 4, 6, 2, 0, 9, 99, 1 }, level.specificBlockGenerate);
 		Assert.Equal(7, level.blockSpreaderGeneratePiece);
+		Assert.Equal(8, level.pieces[4]);
+		Assert.Equal(2, level.panels[4]);
 		Assert.Empty(Engine.Errors);
 	}
 

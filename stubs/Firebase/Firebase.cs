@@ -1,10 +1,10 @@
-// Stand-in for the Firebase SDK (App, Analytics, Messaging, Auth, Storage). Auth signs in the
-// Facebook stand-in's user and, as on a device, keeps that user (a file under
-// Application.persistentDataPath) from one start to the next, until sign-out; Storage keeps files in a local folder, the setting
+// Stand-in for the Firebase SDK (App, Analytics, Messaging, Auth, Storage). Analytics logs;
+// Messaging hands the game a device token it makes, once; Auth signs in the Facebook stand-in's
+// user and, as on a device, keeps that user (a file under Application.persistentDataPath) from one
+// start to the next, until sign-out; Storage keeps files in a local folder, the setting
 // FIREBASE_STORAGE_PATH (by default "cloud" under Application.persistentDataPath), with the size
-// limit and the "object not found" error its callers check; analytics and messaging only record.
+// limit and the "object not found" error its callers check.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -29,8 +29,7 @@ namespace Firebase.Analytics
 
 	public static class FirebaseAnalytics
 	{
-		public static readonly Dictionary<string, string> UserProperties = new Dictionary<string, string>();
-		public static void SetUserProperty(string name, string property) { UserProperties[name] = property; }
+		public static void SetUserProperty(string name, string property) { Debug.Log("Analytics user property " + name + "=" + property); }
 		public static void LogEvent(string name, params Parameter[] parameters)
 		{
 			var text = name;
@@ -48,10 +47,26 @@ namespace Firebase.Messaging
 		public TokenReceivedEventArgs(string token) { Token = token; }
 	}
 
-	/// <summary>No push service is reached, so no token arrives.</summary>
+	/// <summary>No push service is reached: the device's token, one it makes, arrives once after the
+	/// game subscribes, on the main thread.</summary>
 	public static class FirebaseMessaging
 	{
-		public static event EventHandler<TokenReceivedEventArgs> TokenReceived;
+		static EventHandler<TokenReceivedEventArgs> handlers;
+		static bool sent;
+
+		static FirebaseMessaging() { UnityEngine.StandIn.Engine.Resetting += () => { handlers = null; sent = false; }; }
+
+		public static event EventHandler<TokenReceivedEventArgs> TokenReceived
+		{
+			add
+			{
+				handlers += value;
+				if (sent) return;
+				sent = true;
+				Task.FromResult(0).ContinueWith(t => { if (handlers != null) handlers(null, new TokenReceivedEventArgs(Guid.NewGuid().ToString("N"))); });
+			}
+			remove { handlers -= value; }
+		}
 	}
 }
 

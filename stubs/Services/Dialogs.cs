@@ -1,7 +1,6 @@
 // Stand-ins for analytics (DWATTHelper, logs only), share and feedback (BMCommon.Share), and the
 // consent and terms dialogs (BMGDPR, BMTerms), which answer "agreed" at once, once.
 using System;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -20,13 +19,8 @@ public static class BMGDPR
 		"LT", "LU", "MT", "NL", "PL", "PT", "RO", "SK", "SI", "ES", "SE", "IS", "LI", "NO", "GB"
 	};
 
-	/// <summary>The region of the device's culture is in the EU or the EEA.</summary>
-	public static bool IsEU()
-	{
-		var culture = CultureInfo.CurrentCulture;
-		if (culture.Equals(CultureInfo.InvariantCulture) || culture.IsNeutralCulture) return false;
-		return EU.Contains(new RegionInfo(culture.Name).TwoLetterISORegionName);
-	}
+	/// <summary>The device's region is in the EU or the EEA.</summary>
+	public static bool IsEU() { return EU.Contains(UnityEngine.StandIn.Engine.Region.ToUpperInvariant()); }
 
 	public static void ShowGDPR(object option, Action<bool> onDone)
 	{

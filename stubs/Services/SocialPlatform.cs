@@ -1,7 +1,7 @@
-// Stand-in for the social platform (sign-in, leaderboards and achievements): signs in at once
-// locally and keeps the reported scores and achievements; no platform UI shows.
+// Stand-ins for the social platform (sign-in, leaderboards and achievements: signs in at once
+// locally and logs the reported scores and achievements; no platform UI shows), the native calls
+// (NativeInterface) and local notifications (Alarm: logs what is set and removed).
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace PriveLio
@@ -25,18 +25,15 @@ namespace PriveLio
 
 	public static class SocialInfoReporter
 	{
-		public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
-		public static readonly Dictionary<string, double> Achievements = new Dictionary<string, double>();
-
 		public static void ReportScore(long score, string leaderboardId, Action<bool> onDone)
 		{
-			Scores[leaderboardId] = score;
+			Debug.Log("Social: score " + score + " reported to " + leaderboardId);
 			if (onDone != null) onDone(true);
 		}
 
 		public static void ReportProgress(string achievementId, double progress, Action<bool> onDone)
 		{
-			Achievements[achievementId] = progress;
+			Debug.Log("Social: achievement " + achievementId + " at " + progress + "%");
 			if (onDone != null) onDone(true);
 		}
 
@@ -54,25 +51,16 @@ namespace PriveLio
 		public static void ApplicationQuit() { Application.Quit(); }
 	}
 
-	/// <summary>Stand-in for local notifications: keeps the list of scheduled ones.</summary>
+	/// <summary>Stand-in for local notifications: logs what is set and removed.</summary>
 	public static class Alarm
 	{
-		public class Entry
-		{
-			public string id, title, message;
-			public DateTime fireAt;
-			public bool repeat;
-		}
-
-		public static readonly Dictionary<string, Entry> Scheduled = new Dictionary<string, Entry>();
-
 		public static void Register(string id, string title, string message, DateTime fireAt, bool repeat)
 		{
-			Scheduled[id] = new Entry { id = id, title = title, message = message, fireAt = fireAt, repeat = repeat };
+			Debug.Log("Alarm " + id + " set for " + fireAt.ToString("yyyy-MM-dd HH:mm") + (repeat ? ", daily" : "") + ": " + title + " - " + message);
 		}
 
-		public static void Unregister(string id) { Scheduled.Remove(id); }
+		public static void Unregister(string id) { Debug.Log("Alarm " + id + " removed"); }
 
-		public static void AllUnregister() { Scheduled.Clear(); }
+		public static void AllUnregister() { Debug.Log("Alarms removed"); }
 	}
 }

@@ -38,6 +38,8 @@ namespace UnityEngine.StandIn
 		public static bool QuitRequested { get; internal set; }
 		public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static SystemLanguage Language = SystemLanguage.English;
+		/// <summary>The device's region, a two-letter code; none by default.</summary>
+		public static string Region = "";
 		/// <summary>Runs once a frame after the scripts' Update, as a tween engine's own updater does.</summary>
 		public static event Action OnFrame;
 		/// <summary>Raised when a scene of the build list has loaded, with its name.</summary>
@@ -64,7 +66,7 @@ namespace UnityEngine.StandIn
 			Resetting?.Invoke();
 			pendingLevel = null; LoadedScene = null; QuitRequested = false; PressedGuiButton = null;
 			Time.Reset(); Input.Reset(); PlayerPrefs.Unload();
-			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork; Language = SystemLanguage.English;
+			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork; Language = SystemLanguage.English; Region = "";
 		}
 
 		public static void Start(string scene) { LoadLevel(scene); }
