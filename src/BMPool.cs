@@ -10,7 +10,6 @@ public static class BMPool
 {
 	static readonly Dictionary<string, List<GameObject>> free = new Dictionary<string, List<GameObject>>();
 	static readonly Dictionary<GameObject, string> names = new Dictionary<GameObject, string>();
-	static readonly Dictionary<string, int> made = new Dictionary<string, int>();
 
 	public static T GetItem<T>(string prefabName, Transform parent = null) where T : Component
 	{
@@ -47,9 +46,6 @@ public static class BMPool
 		var go = (GameObject)Object.Instantiate(Resources.Load(prefabName));
 		go.name = prefabName;
 		names[go] = prefabName;
-		int n;
-		made.TryGetValue(prefabName, out n);
-		made[prefabName] = n + 1;
 		return go;
 	}
 

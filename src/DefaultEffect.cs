@@ -6,8 +6,6 @@ public class DefaultEffect : BMRecycler
 {
 	public GameObject colorMaterialChangePart;
 
-	public LINE_EFFECT_TYPE LineType { get; private set; }
-
 	public void ShowEffect()
 	{
 		foreach (var ps in GetComponentsInChildren<ParticleSystem>())
@@ -17,7 +15,6 @@ public class DefaultEffect : BMRecycler
 	/// <summary>A line effect: a big one is drawn twice as wide, a small one half as wide.</summary>
 	public void ShowLineEffect(LINE_EFFECT_TYPE type)
 	{
-		LineType = type;
 		float width = type == LINE_EFFECT_TYPE.BIG ? 2f : type == LINE_EFFECT_TYPE.SMALL ? 0.5f : 1f;
 		transform.localScale = new Vector3(transform.localScale.x, width, 1f);
 		ShowEffect();

@@ -602,26 +602,34 @@ public class GameManager : MonoBehaviour
 	bool GoalsMet(out bool any)
 	{
 		var l = CurrentLevel;
-		bool set = false, met = true;
-		Action<bool, bool> goal = (on, done) => { if (on) { set = true; met &= done; } };
-		goal(l.isClearUnderLayerGame, ShadedCount <= 0);
-		goal(l.isClearIncreaserGame, SnowmanPanel.TotalCount <= 0);
-		goal(l.isClearBlockerGame, Enumerable.Range(0, l.blockers.Length).All(n => n >= BlockerCounts.Length || BlockerCounts[n] >= l.blockers[n]));
-		goal(l.isClearCageGame, CagePanel.TotalCount <= 0);
-		goal(l.isClearFixedMultiBlocker, SnowCount >= l.fixedMultiBlockerTargetCount);
-		goal(l.isClearColorMatchBlocker, ColorIcingPanel.TotalCount <= 0);
-		goal(l.isClearMoveBombGame, TimeBomb.TotalCount <= 0);
-		goal(l.isClearRandomChangerGame, Mystery.TotalCount <= 0);
-		goal(l.isClearNormalBlockGame, Enumerable.Range(0, l.numToGet.Length).All(n => n >= JewelMatchCounts.Length || JewelMatchCounts[n] >= l.numToGet[n]));
-		goal(l.isCollectSinkerGame, Enumerable.Range(0, l.sinkers.Length).All(n => n >= TreasureCounts.Length || TreasureCounts[n] >= l.sinkers[n]));
-		goal(l.isCollectBoosterGame, Enumerable.Range(0, l.specialPieces.Length).All(n => n >= SpecialMatchCounts.Length || SpecialMatchCounts[n] >= l.specialPieces[n]));
-		goal(l.isClearClimberGame, PenguinMatchCount >= l.climberTargetCount);
-		goal(l.iscaveBossGame, YetiHealth <= 0);
-		goal(l.isClearBigBlokcerGame, CakeCount <= 0);
-		goal(l.isClearChameleonGame, ChameleonCount >= l.chameleonTargetCount);
-		goal(l.isClearMultiColorBlocker, PieMatchCount >= l.multiColorBlockerTargetCount);
-		any = set;
-		return met;
+		any = l.isClearUnderLayerGame || l.isClearIncreaserGame || l.isClearBlockerGame || l.isClearCageGame
+			|| l.isClearFixedMultiBlocker || l.isClearColorMatchBlocker || l.isClearMoveBombGame || l.isClearRandomChangerGame
+			|| l.isClearNormalBlockGame || l.isCollectSinkerGame || l.isCollectBoosterGame || l.isClearClimberGame
+			|| l.iscaveBossGame || l.isClearBigBlokcerGame || l.isClearChameleonGame || l.isClearMultiColorBlocker;
+		return (!l.isClearUnderLayerGame || ShadedCount <= 0)
+			&& (!l.isClearIncreaserGame || SnowmanPanel.TotalCount <= 0)
+			&& (!l.isClearBlockerGame || Reached(BlockerCounts, l.blockers))
+			&& (!l.isClearCageGame || CagePanel.TotalCount <= 0)
+			&& (!l.isClearFixedMultiBlocker || SnowCount >= l.fixedMultiBlockerTargetCount)
+			&& (!l.isClearColorMatchBlocker || ColorIcingPanel.TotalCount <= 0)
+			&& (!l.isClearMoveBombGame || TimeBomb.TotalCount <= 0)
+			&& (!l.isClearRandomChangerGame || Mystery.TotalCount <= 0)
+			&& (!l.isClearNormalBlockGame || Reached(JewelMatchCounts, l.numToGet))
+			&& (!l.isCollectSinkerGame || Reached(TreasureCounts, l.sinkers))
+			&& (!l.isCollectBoosterGame || Reached(SpecialMatchCounts, l.specialPieces))
+			&& (!l.isClearClimberGame || PenguinMatchCount >= l.climberTargetCount)
+			&& (!l.iscaveBossGame || YetiHealth <= 0)
+			&& (!l.isClearBigBlokcerGame || CakeCount <= 0)
+			&& (!l.isClearChameleonGame || ChameleonCount >= l.chameleonTargetCount)
+			&& (!l.isClearMultiColorBlocker || PieMatchCount >= l.multiColorBlockerTargetCount);
+	}
+
+	// Each count reaches its target; a target past the counts kept is not checked.
+	static bool Reached(int[] counts, int[] targets)
+	{
+		for (int n = 0; n < targets.Length && n < counts.Length; n++)
+			if (counts[n] < targets[n]) return false;
+		return true;
 	}
 
 	// A level with goals is won as soon as they are met; any level is over when its moves are.

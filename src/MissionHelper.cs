@@ -9,11 +9,10 @@ public static class MissionHelper
 
 	public static string GetTreasureSpriteName(TREASURE_TYPE type) { return "icon_goal_" + type.ToString().ToLower(); }
 
-	/// <summary>The icon of a special jewel; a colour, where given, picks that colour's icon.</summary>
+	/// <summary>The icon of a special jewel; the callers pass no owner and no colour.</summary>
 	public static string GetSpecialJewelSpriteName(SJ_COMBINE_TYPE type, object owner = null, int colorIndex = -1)
 	{
-		var name = "icon_goal_" + type.ToString().ToLower();
-		return colorIndex < 0 ? name : name + "_" + ((COLOR_TYPE)colorIndex).ToString().ToLower();
+		return "icon_goal_" + type.ToString().ToLower();
 	}
 
 	/// <summary>Shows the first count slots centred in a row, spacing apart, and hides the rest.</summary>

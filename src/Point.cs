@@ -8,6 +8,4 @@ public struct Point
 		this.x = x;
 		this.y = y;
 	}
-
-	public override string ToString() { return string.Format("({0}, {1})", x, y); }
 }

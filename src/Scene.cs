@@ -18,7 +18,6 @@ public static class Scene
 		public PopupRef(string name) { this.name = name; }
 		public override bool Equals(object o) { return o is string ? (string)o == name : o is PopupRef && ((PopupRef)o).name == name; }
 		public override int GetHashCode() { return name.GetHashCode(); }
-		public override string ToString() { return name; }
 	}
 
 	class Popup
@@ -38,7 +37,8 @@ public static class Scene
 			ShowQueued();
 			if (EnableAndroidEscapeEvent && Input.GetKeyDown(KeyCode.Escape) && !changing && showing == 0 && closing == 0)
 			{
-				var target = open.Count > 0 ? open[open.Count - 1].go : (currentHandler as Component)?.gameObject;
+				var handler = currentHandler as Component;
+				var target = open.Count > 0 ? open[open.Count - 1].go : handler != null ? handler.gameObject : null;
 				if (target != null)
 					target.SendMessage("OnEscape", SendMessageOptions.DontRequireReceiver);
 			}

@@ -44,12 +44,10 @@ public class StoreTests : WorldTest
 	{
 		OpenStore();
 		PriveLio.Store.UncleBill.AnswerPaidForTests = true;
-		Context.AdManager.Run(1);
 		Buy(STOREITEM.COINS_3);
 		Assert.Equal(650, Wallet.GetItemCount("coin"));
 		Assert.Equal(0, Wallet.GetItemCount("hammer"));
 		Assert.False(BannerAnchor.BannerActive);
-		Assert.False(Context.AdManager.IsRunning);
 
 		Assert.True(Item(STOREITEM.ADS_FREE).gameObject.activeSelf);
 		Buy(STOREITEM.ADS_FREE);

@@ -67,7 +67,8 @@ namespace Data
 		/// <summary>The level's number in the whole game, from 1.</summary>
 		[JsonIgnore] public int GlobalIndex { get; set; }
 		[JsonIgnore] public Level Previous { get; set; }
-		[JsonIgnore] public Record record { get; set; } = new Record();
+		Record m_record = new Record();
+		[JsonIgnore] public Record record { get { return m_record; } set { m_record = value; } }
 
 		/// <summary>The first level is open; every other opens when the one before it is cleared.</summary>
 		[JsonIgnore] public bool Opened { get { return Previous == null || Previous.record.Cleared; } }

@@ -14,9 +14,7 @@ namespace Facebook.Unity
 
 	public interface IResult
 	{
-		string Error { get; }
 		string RawResult { get; }
-		bool Cancelled { get; }
 	}
 	public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
 	public interface IGraphResult : IResult { }
@@ -33,9 +31,7 @@ namespace Facebook.Unity
 
 	class Result : ILoginResult, IGraphResult
 	{
-		public string Error { get; set; }
 		public string RawResult { get; set; }
-		public bool Cancelled { get; set; }
 		public AccessToken AccessToken { get; set; }
 	}
 
@@ -66,13 +62,11 @@ namespace Facebook.Unity
 		{
 			var result = new Result();
 			var id = UserSetting;
-			if (id.Length == 0) result.Error = "The sign-in failed.";
-			else
+			if (id.Length > 0)
 			{
 				result.AccessToken = AccessToken.CurrentAccessToken = new AccessToken(id);
 				File.WriteAllText(TokenFile, id);
 			}
-			result.RawResult = result.Error == null ? "{\"user_id\":\"" + id + "\"}" : "";
 			if (callback != null) callback(result);
 		}
 
@@ -82,13 +76,12 @@ namespace Facebook.Unity
 			File.Delete(TokenFile);
 		}
 
-		/// <summary>Answers "me" for the signed-in user; other queries and a signed-out user get an error.</summary>
+		/// <summary>Answers "me" with the signed-in user's id; other queries and a signed-out user get
+		/// no answer.</summary>
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
 		{
 			var result = new Result();
-			if (!IsLoggedIn) result.Error = "Not signed in.";
-			else if (!query.StartsWith("me")) result.Error = "Unsupported query: " + query;
-			else result.RawResult = "{\"id\":\"" + AccessToken.CurrentAccessToken.UserId + "\"}";
+			if (IsLoggedIn && query.StartsWith("me")) result.RawResult = "{\"id\":\"" + AccessToken.CurrentAccessToken.UserId + "\"}";
 			if (callback != null) callback(result);
 		}
 	}

@@ -122,7 +122,7 @@ namespace Firebase.Auth
 		public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential)
 		{
 			if (credential == null || credential.token == null || !credential.token.StartsWith("fb:") || credential.token.Length == 3)
-				return Task.FromException<FirebaseUser>(new FirebaseException(-1, "The credential is not valid."));
+				return Task.FromException<FirebaseUser>(new FirebaseException("The credential is not valid."));
 			CurrentUser = new FirebaseUser("fb-" + credential.token.Substring(3));
 			return Task.FromResult(CurrentUser);
 		}
@@ -132,8 +132,7 @@ namespace Firebase.Auth
 
 	public class FirebaseException : Exception
 	{
-		public int ErrorCode { get; private set; }
-		public FirebaseException(int code, string message) : base(message) { ErrorCode = code; }
+		public FirebaseException(string message) : base(message) { }
 	}
 }
 
@@ -147,11 +146,7 @@ namespace Firebase.Storage
 		public StorageException(int code, string message) : base(message) { ErrorCode = code; }
 	}
 
-	public class StorageMetadata
-	{
-		public string Path { get; internal set; }
-		public long SizeBytes { get; internal set; }
-	}
+	public class StorageMetadata { }
 
 	public class FirebaseStorage
 	{
@@ -180,7 +175,6 @@ namespace Firebase.Storage
 	{
 		readonly string bucket, path;
 		internal StorageReference(string bucket, string path) { this.bucket = bucket; this.path = path; }
-		public string Path { get { return "/" + path; } }
 
 		public StorageReference Child(string pathString)
 		{
@@ -192,7 +186,7 @@ namespace Firebase.Storage
 			var file = FirebaseStorage.PathOf(bucket, path);
 			Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
 			File.WriteAllBytes(file, bytes);
-			return Task.FromResult(new StorageMetadata { Path = path, SizeBytes = bytes.Length });
+			return Task.FromResult(new StorageMetadata());
 		}
 
 		public Task<byte[]> GetBytesAsync(long maxDownloadSizeBytes)

@@ -14,17 +14,10 @@ using UnityEngine.StandIn;
 
 namespace Holoville.HOTween
 {
-	public enum EaseType
-	{
-		Linear, EaseInSine, EaseOutSine, EaseInOutSine, EaseInQuad, EaseOutQuad, EaseInOutQuad,
-		EaseInCubic, EaseOutCubic, EaseInOutCubic, EaseInQuart, EaseOutQuart, EaseInOutQuart,
-		EaseInQuint, EaseOutQuint, EaseInOutQuint, EaseInExpo, EaseOutExpo, EaseInOutExpo,
-		EaseInCirc, EaseOutCirc, EaseInOutCirc, EaseInElastic, EaseOutElastic, EaseInOutElastic,
-		EaseInBack, EaseOutBack, EaseInOutBack, EaseInBounce, EaseOutBounce, EaseInOutBounce,
-		AnimationCurve
-	}
+	/// <summary>The ease curves the scripts use.</summary>
+	public enum EaseType { Linear, EaseInOutSine, EaseOutQuad, EaseInOutCubic, EaseInQuart, EaseOutBack, EaseOutElastic, EaseOutBounce }
 
-	public enum LoopType { Restart, Yoyo, Incremental }
+	public enum LoopType { Restart, Yoyo }
 
 	public static class HOTween
 	{
@@ -93,13 +86,10 @@ namespace Holoville.HOTween
 		internal float delay;
 		internal TweenDelegate.TweenCallback onComplete;
 		internal float elapsed;
-		public bool isPaused { get; internal set; }
+		internal bool isPaused, isComplete, killed;
 		public bool destroyed { get; internal set; }
-		public bool isComplete { get; internal set; }
-		internal bool killed;
-		public string Id { get { return id; } }
-		public abstract float duration { get; }
-		public float fullDuration { get { return loops < 0 ? float.PositiveInfinity : delay + duration * loops; } }
+		internal abstract float duration { get; }
+		internal float fullDuration { get { return loops < 0 ? float.PositiveInfinity : delay + duration * loops; } }
 
 		public void Play() { isPaused = false; }
 		public void Pause() { isPaused = true; }
@@ -157,7 +147,7 @@ namespace Holoville.HOTween
 			if (from) Start();
 		}
 
-		public override float duration { get { return m_Duration; } }
+		internal override float duration { get { return m_Duration; } }
 
 		void Start()
 		{
@@ -172,8 +162,7 @@ namespace Holoville.HOTween
 			bool back = loopType == LoopType.Yoyo && cycle % 2 == 1;
 			float f = back ? 1 - fraction : fraction;
 			float e = Ease.Apply(ease, f, amplitude, period);
-			float offset = loopType == LoopType.Incremental ? cycle : 0;
-			foreach (var pr in props) pr.Apply(target, e + offset);
+			foreach (var pr in props) pr.Apply(target, e);
 		}
 	}
 
@@ -290,7 +279,7 @@ namespace Holoville.HOTween
 			HOTween.Add(this);
 		}
 
-		public override float duration { get { return length; } }
+		internal override float duration { get { return length; } }
 		internal IEnumerable<Tweener> Tweeners() { return items.Where(i => i.tween != null).Select(i => i.tween); }
 
 		public float Append(Tweener t) { return Insert(length, t); }
@@ -360,49 +349,16 @@ namespace Holoville.HOTween.Core.Easing
 		{
 			switch (type)
 			{
-				case EaseType.Linear: return t;
-				case EaseType.EaseInSine: return 1 - (float)Math.Cos(t * HalfPi);
-				case EaseType.EaseOutSine: return (float)Math.Sin(t * HalfPi);
 				case EaseType.EaseInOutSine: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1);
-				case EaseType.EaseInQuad: return In(t, 2);
-				case EaseType.EaseOutQuad: return Out(t, 2);
-				case EaseType.EaseInOutQuad: return InOut(t, 2);
-				case EaseType.EaseInCubic: return In(t, 3);
-				case EaseType.EaseOutCubic: return Out(t, 3);
-				case EaseType.EaseInOutCubic: return InOut(t, 3);
-				case EaseType.EaseInQuart: return In(t, 4);
-				case EaseType.EaseOutQuart: return Out(t, 4);
-				case EaseType.EaseInOutQuart: return InOut(t, 4);
-				case EaseType.EaseInQuint: return In(t, 5);
-				case EaseType.EaseOutQuint: return Out(t, 5);
-				case EaseType.EaseInOutQuint: return InOut(t, 5);
-				case EaseType.EaseInExpo: return t == 0 ? 0 : (float)Math.Pow(2, 10 * (t - 1));
-				case EaseType.EaseOutExpo: return t == 1 ? 1 : 1 - (float)Math.Pow(2, -10 * t);
-				case EaseType.EaseInOutExpo:
-					if (t == 0 || t == 1) return t;
-					return t < 0.5f ? 0.5f * (float)Math.Pow(2, 20 * t - 10) : 1 - 0.5f * (float)Math.Pow(2, -20 * t + 10);
-				case EaseType.EaseInCirc: return 1 - (float)Math.Sqrt(1 - t * t);
-				case EaseType.EaseOutCirc: return (float)Math.Sqrt(1 - (t - 1) * (t - 1));
-				case EaseType.EaseInOutCirc:
-					return t < 0.5f ? (1 - (float)Math.Sqrt(1 - 4 * t * t)) / 2 : ((float)Math.Sqrt(1 - (2 * t - 2) * (2 * t - 2)) + 1) / 2;
-				case EaseType.EaseInElastic: return 1 - OutElastic(1 - t, amplitude, period);
-				case EaseType.EaseOutElastic: return OutElastic(t, amplitude, period);
-				case EaseType.EaseInOutElastic:
-					return t < 0.5f ? (1 - OutElastic(1 - 2 * t, amplitude, period)) / 2 : (1 + OutElastic(2 * t - 1, amplitude, period)) / 2;
-				case EaseType.EaseInBack: return t * t * ((amplitude + 1) * t - amplitude);
+				case EaseType.EaseOutQuad: return 1 - (1 - t) * (1 - t);
+				case EaseType.EaseInOutCubic: return t < 0.5f ? 4 * t * t * t : 1 - (float)Math.Pow(2 - 2 * t, 3) / 2;
+				case EaseType.EaseInQuart: return t * t * t * t;
 				case EaseType.EaseOutBack: { float u = t - 1; return u * u * ((amplitude + 1) * u + amplitude) + 1; }
-				case EaseType.EaseInOutBack:
-					return t < 0.5f ? 2 * t * t * ((amplitude * 1.525f + 1) * 2 * t - amplitude * 1.525f) : 1 + 2 * (t - 1) * (t - 1) * ((amplitude * 1.525f + 1) * 2 * (t - 1) + amplitude * 1.525f);
-				case EaseType.EaseInBounce: return 1 - OutBounce(1 - t);
+				case EaseType.EaseOutElastic: return OutElastic(t, amplitude, period);
 				case EaseType.EaseOutBounce: return OutBounce(t);
-				case EaseType.EaseInOutBounce: return t < 0.5f ? (1 - OutBounce(1 - 2 * t)) / 2 : (1 + OutBounce(2 * t - 1)) / 2;
 				default: return t;
 			}
 		}
-
-		static float In(float t, int p) { return (float)Math.Pow(t, p); }
-		static float Out(float t, int p) { return 1 - (float)Math.Pow(1 - t, p); }
-		static float InOut(float t, int p) { return t < 0.5f ? (float)Math.Pow(2 * t, p) / 2 : 1 - (float)Math.Pow(2 - 2 * t, p) / 2; }
 
 		// A decaying sine that starts at 0 and settles at 1; the amplitude is at least 1.
 		static float OutElastic(float t, float amplitude, float period)

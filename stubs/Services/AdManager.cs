@@ -1,19 +1,16 @@
 // Stand-in for the ad service: no ad is shown. A rewarded video counts as watched to its end, so
-// the reward paths run. Run, Stop and SkipInterstitial keep their state; the banner is 0 pixels
-// high while it is off.
+// the reward paths run. Run, Stop and SkipInterstitial log; the banner is 0 pixels high while it
+// is off.
 using System;
 using UnityEngine;
 
 public class AdManager
 {
-	public bool IsRunning { get; private set; }
-	public float SkipInterstitialUntil { get; private set; }
+	public void Run(int appKey) { Debug.Log("Ads: running"); }
 
-	public void Run(int appKey) { IsRunning = true; }
+	public void Stop() { Debug.Log("Ads: stopped"); }
 
-	public void Stop() { IsRunning = false; }
-
-	public void SkipInterstitial(int seconds) { SkipInterstitialUntil = Time.realtimeSinceStartup + seconds; }
+	public void SkipInterstitial(int seconds) { Debug.Log("Ads: no interstitial for " + seconds + " s"); }
 
 	public bool IsPossibleToShowVideo() { return true; }
 

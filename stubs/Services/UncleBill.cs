@@ -1,6 +1,6 @@
 // Stand-in for the billing service (in-app purchases and the store page). A purchase answers
-// unpaid: only a test's own call (AnswerPaidForTests, visible to the test assembly alone) makes it
-// answer paid. Restore restores nothing; IsRich is false. The catalogue look-ups read the shop
+// unpaid: only a test's own call makes it answer paid (AnswerPaidForTests: internal, so seen by
+// the game's assembly, where no script sets it, and by the tests). Restore restores nothing; IsRich is false. The catalogue look-ups read the shop
 // table shipped in src/Resources (ShopTable.json).
 using System;
 using System.Linq;

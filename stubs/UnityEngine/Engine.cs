@@ -63,7 +63,7 @@ namespace UnityEngine.StandIn
 		{
 			foreach (var r in roots.ToList()) Destroy(r, true);
 			roots.Clear(); coroutines.Clear(); invocations.Clear(); prefabs.Clear(); Errors.Clear();
-			Resetting?.Invoke();
+			if (Resetting != null) Resetting();
 			pendingLevel = null; LoadedScene = null; QuitRequested = false; PressedGuiButton = null;
 			Time.Reset(); Input.Reset(); PlayerPrefs.Unload();
 			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork; Language = SystemLanguage.English; Region = "";
@@ -121,7 +121,7 @@ namespace UnityEngine.StandIn
 			foreach (var c in coroutines.ToList())
 				if (!c.done && c.Ready()) Step(c);
 			coroutines.RemoveAll(c => c.done);
-			OnFrame?.Invoke();
+			if (OnFrame != null) OnFrame();
 			foreach (var mb in Behaviours().ToList())
 				if (Live(mb)) Call(mb, "OnGUI");
 			PressedGuiButton = null;
@@ -171,9 +171,9 @@ namespace UnityEngine.StandIn
 			LoadedScene = name;
 			var made = list.Select(sr => Build(sr.Name, sr.Scripts.Select(FindScript).Where(t => t != null), false)).ToList();
 			roots.AddRange(made);
-			for (int i = 0; i < list.Length; i++) list[i].Setup?.Invoke(made[i]);
+			for (int i = 0; i < list.Length; i++) if (list[i].Setup != null) list[i].Setup(made[i]);
 			foreach (var g in made) { g.activeSelfFlag = true; Activated(g); }
-			SceneLoaded?.Invoke(name);
+			if (SceneLoaded != null) SceneLoaded(name);
 		}
 
 		public static Type FindScript(string name)
@@ -203,9 +203,9 @@ namespace UnityEngine.StandIn
 			var script = FindScript(name) ?? FindScript(name + "Handler");
 			Action<GameObject> values;
 			PrefabValues.TryGetValue(name, out values);
-			Func<GameObject> make = () => { var g = Build(name, script == null ? new Type[0] : new[] { script }, false); values?.Invoke(g); return g; };
+			Func<GameObject> make = () => { var g = Build(name, script == null ? new Type[0] : new[] { script }, false); if (values != null) values(g); return g; };
 			p = Build(name, script == null ? new Type[0] : new[] { script }, true);
-			values?.Invoke(p);
+			if (values != null) values(p);
 			p.activeSelfFlag = true;
 			p.prefabFactory = make;
 			return prefabs[path] = p;
@@ -213,7 +213,7 @@ namespace UnityEngine.StandIn
 
 		internal static Object Instantiate(Object original)
 		{
-			var sourceGo = original as GameObject ?? (original as Component)?.gameObject;
+			var sourceGo = original as GameObject ?? ((Component)original).gameObject;
 			GameObject made;
 			if (sourceGo.prefabFactory != null)
 			{

@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.Destroy(obj, true); }
 		public static void DontDestroyOnLoad(Object target)
 		{
-			var go = target as GameObject ?? (target as Component)?.gameObject;
+			var go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
 			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
 		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original); }
@@ -250,7 +250,6 @@ namespace UnityEngine
 					Engine.Call(mb, value ? "OnEnable" : "OnDisable");
 			}
 		}
-		public bool isActiveAndEnabled { get { return enabledFlag && go != null && go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour

@@ -7,10 +7,9 @@ namespace UnityEngine
 		public Material() { }
 		public Material(Material source) { if (source != null) { color = source.color; name = source.name; } }
 		public Color color = Color.white;
-		public Vector2 mainTextureOffset;
 		public void SetColor(string property, Color value) { if (property == "_Color") color = value; }
 		public bool HasProperty(string property) { return property == "_Color" || property == "_MainTex"; }
-		public void SetTextureOffset(string property, Vector2 offset) { mainTextureOffset = offset; }
+		public void SetTextureOffset(string property, Vector2 offset) { }
 	}
 
 	public class Sprite : Object { }
@@ -20,7 +19,6 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 		public int[] triangles = new int[0];
-		public Color[] colors = new Color[0];
 	}
 
 	public class Renderer : Component
@@ -71,9 +69,8 @@ namespace UnityEngine
 	{
 		public Color startColor = Color.white;
 		public bool loop = true;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class Camera : Behaviour

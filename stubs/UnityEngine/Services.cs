@@ -15,22 +15,21 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
-		public static float timeScale = 1f;
 		internal static void Advance(float dt)
 		{
 			frameCount++;
-			deltaTime = dt * timeScale;
+			deltaTime = dt;
 			time += deltaTime;
 			realtimeSinceStartup += dt;
 		}
-		internal static void Reset() { deltaTime = time = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1f; }
+		internal static void Reset() { deltaTime = time = realtimeSinceStartup = 0; frameCount = 0; }
 	}
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage { Afrikaans, Arabic, Chinese, English, French, German, Japanese, Korean, Spanish, Unknown }
-	public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+	public enum SystemLanguage { English, Korean }
+	public enum RuntimePlatform { Android }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum KeyCode { None, Escape, Return, Space, Backspace, Menu }
+	public enum KeyCode { Escape }
 
 	public static class Application
 	{
@@ -175,7 +174,6 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { m_Text = text; }
 		public string text { get { return m_Text; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_Text); } }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

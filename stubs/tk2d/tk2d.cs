@@ -27,20 +27,14 @@ public class tk2dSprite : tk2dBaseSprite { }
 public class tk2dSlicedSprite : tk2dBaseSprite
 {
 	public Vector2 dimensions = new Vector2(50, 50);
-	public float borderLeft, borderRight, borderTop, borderBottom;
-	public void SetBorder(float left, float bottom, float right, float top)
-	{
-		borderLeft = left; borderBottom = bottom; borderRight = right; borderTop = top;
-	}
+	public float borderLeft, borderRight;
+	public void SetBorder(float left, float bottom, float right, float top) { borderLeft = left; borderRight = right; }
 }
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-	public bool Playing { get; private set; }
-	public int CurrentFrame { get; private set; }
-	public void Play() { Playing = true; }
-	public void Stop() { Playing = false; }
-	public void StopAndResetFrame() { Playing = false; CurrentFrame = 0; }
+	public void Play() { }
+	public void StopAndResetFrame() { }
 }
 
 public class tk2dUIItem : MonoBehaviour
@@ -61,18 +55,8 @@ public class tk2dUIItem : MonoBehaviour
 	public void SimulateClick()
 	{
 		if (!CanClick()) return;
-		SimulateDown();
-		SimulateUpClick();
-	}
-
-	public void SimulateDown()
-	{
 		if (OnDown != null) OnDown();
 		Send(SendMessageOnDownMethodName);
-	}
-
-	public void SimulateUpClick()
-	{
 		if (OnUp != null) OnUp();
 		Send(SendMessageOnUpMethodName);
 		if (OnClick != null) OnClick();
@@ -106,25 +90,15 @@ public class tk2dUIBaseItemControl : MonoBehaviour
 	}
 }
 
-/// <summary>A click flips it and sends SendMessageOnToggleMethodName; setting IsOn from code fires
-/// only the OnToggle event.</summary>
+/// <summary>A click flips it and sends SendMessageOnToggleMethodName; setting IsOn from code sends
+/// nothing.</summary>
 public class tk2dUIToggleButton : tk2dUIBaseItemControl
 {
 	[SerializeField]
 	private bool isOn;
 	public string SendMessageOnToggleMethodName = "";
-	public event Action<tk2dUIToggleButton> OnToggle;
 
-	public bool IsOn
-	{
-		get { return isOn; }
-		set
-		{
-			if (isOn == value) return;
-			isOn = value;
-			if (OnToggle != null) OnToggle(this);
-		}
-	}
+	public bool IsOn { get { return isOn; } set { isOn = value; } }
 
 	void OnEnable() { if (uiItem) uiItem.OnClick += ButtonClick; }
 	void OnDisable() { if (uiItem) uiItem.OnClick -= ButtonClick; }
