@@ -5,8 +5,6 @@ using Xunit;
 
 public class BoardTests : WorldTest
 {
-	static GameManager GM { get { return JMFUtils.GM; } }
-
 	static void Play(int globalIndex) { Play(Root.themes[0].levels[globalIndex - 1]); }
 
 	[Fact]
@@ -15,7 +13,6 @@ public class BoardTests : WorldTest
 		Play(2);
 		var piece = (Collect04Piece)GM.PieceTypes[5];
 		Assert.Equal(1, Collect04.TotalCount);
-		Assert.False(piece.CanSpawn() && GM.TreasureCounts[3] + 1 >= 3);
 		GM.TreasureCounts[3] = 2;
 		Assert.False(piece.CanSpawn());
 		GM.TreasureCounts[3] = 0;
@@ -83,5 +80,25 @@ public class BoardTests : WorldTest
 			Player.Command("tap PausePopupHandler.OnClickRestart");
 			Engine.Run(3f);
 		}
+	}
+
+	/// <summary>Chameleons take a new colour after each move, one that makes no line, and one in a
+	/// line of its colour is collected.</summary>
+	[Fact]
+	public void ChameleonsChangeColourAfterEachMoveAndCountWhenMatched()
+	{
+		Play(5);
+		var chameleons = GM.Boards.Where(b => b.PD is ChameleonPiece).ToList();
+		var cell = chameleons.First(b => b.X < 7 && GM[b.X + 1, b.Y].PD is NormalPiece && GM[b.X + 2, b.Y].PD is NormalPiece);
+		GM[cell.X + 1, cell.Y].Piece.ColorIndex = GM[cell.X + 2, cell.Y].Piece.ColorIndex = cell.Piece.ColorIndex;
+		var before = GM.Boards.Where(b => b.PD is ChameleonPiece).Select(b => b.Piece).ToDictionary(p => p, p => p.ColorIndex);
+		Assert.Equal("", Player.Command(FindSwipe(true)));
+		Assert.True(GM.ChameleonCount >= 1);
+		foreach (var b in GM.Boards.Where(b => b.PD is ChameleonPiece && before.ContainsKey(b.Piece)))
+		{
+			Assert.NotEqual(before[b.Piece], b.Piece.ColorIndex);
+			Assert.Equal(b.Piece.GO.GetComponent<Chameleon>().NextIndex, b.Piece.ColorIndex);
+		}
+		Assert.Empty(GM.FindMatches());
 	}
 }

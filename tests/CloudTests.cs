@@ -12,8 +12,6 @@ public class CloudTests : WorldTest
 		base.Dispose();
 	}
 
-	static void Tap(string line) { Assert.Equal("", Player.Command("tap " + line)); Engine.Run(2f); }
-
 	void Connect()
 	{
 		Cleared(2, 3);

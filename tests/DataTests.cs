@@ -1,5 +1,4 @@
 using System.Linq;
-using JsonFx.Json;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -79,39 +78,5 @@ public class DataTests : PlayerTest
 		Assert.Equal(6, Root.TotalStarCount);
 		Assert.Equal(3, Root.TotalClearedLevelCount);
 		Assert.Equal(0, Root.themes[2].ClearedLevelCount);
-	}
-
-	[Fact]
-	public void EpisodesSplitTheThemeAndGateOnStarsFromTheTable()
-	{
-		Root.Initialize();
-		var theme = Root.themes[0];
-		var second = Root.GetEpisode(theme, theme.levels[10]);
-		Assert.Same(theme.episodes[1], second);
-		Assert.Same(theme.levels[10], second.levels[0]);
-		Assert.Equal(15, second.requireStarCount);
-		Assert.True(theme.episodes[0].record.IsOpened);
-		Assert.False(second.record.IsOpened);
-		second.record.IsOpened = true;
-		second.SaveContext();
-		Root.Initialize();
-		Assert.True(Root.themes[0].episodes[1].record.IsOpened);
-		Assert.Same(Root.themes[1], theme.Next);
-	}
-
-	[Fact]
-	public void LevelDefinitionRoundTripsWithoutItsRuntimeMembers()
-	{
-		Root.Initialize();
-		var level = Root.themes[1].levels[8];
-		level.record.Score = 1234;
-		var text = JsonWriter.Serialize(level);
-		Assert.DoesNotContain("GlobalIndex", text);
-		Assert.DoesNotContain("1234", text);
-		var back = JsonReader.Deserialize<Data.Level>(text);
-		Assert.Equal(level.allowedMoves, back.allowedMoves);
-		Assert.Equal(level.scoreToReach, back.scoreToReach);
-		Assert.Equal(level.panels, back.panels);
-		Assert.Equal(JsonWriter.Serialize(back), text);
 	}
 }

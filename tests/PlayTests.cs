@@ -8,45 +8,6 @@ using Xunit;
 
 public class PlayTests : WorldTest
 {
-	static GameManager GM { get { return JMFUtils.GM; } }
-
-	static readonly (string name, int dx, int dy)[] Directions = { ("right", 1, 0), ("down", 0, 1) };
-
-	static int ColorAt(int[,] c, int x, int y) { return x < 0 || y < 0 || x > 8 || y > 8 ? -1 : c[x, y]; }
-
-	static bool Line(int[,] c, int x, int y)
-	{
-		int color = c[x, y];
-		if (color < 0) return false;
-		int h = 1, v = 1;
-		for (int i = x - 1; ColorAt(c, i, y) == color; i--) h++;
-		for (int i = x + 1; ColorAt(c, i, y) == color; i++) h++;
-		for (int i = y - 1; ColorAt(c, x, i) == color; i--) v++;
-		for (int i = y + 1; ColorAt(c, x, i) == color; i++) v++;
-		return h >= 3 || v >= 3;
-	}
-
-	/// <summary>A swipe that makes a line (or, asked for, one that makes none), found by looking.</summary>
-	static string FindSwipe(bool matching)
-	{
-		var c = new int[9, 9];
-		for (int x = 0; x < 9; x++)
-			for (int y = 0; y < 9; y++)
-				c[x, y] = GM[x, y].IsFilled && GM[x, y].PD is NormalPiece ? GM[x, y].Piece.ColorIndex : -1;
-		for (int x = 0; x < 9; x++)
-			for (int y = 0; y < 9; y++)
-				foreach (var d in Directions)
-				{
-					int nx = x + d.dx, ny = y + d.dy;
-					if (nx > 8 || ny > 8 || c[x, y] < 0 || c[nx, ny] < 0 || c[x, y] == c[nx, ny]) continue;
-					var t = c[x, y]; c[x, y] = c[nx, ny]; c[nx, ny] = t;
-					bool line = Line(c, x, y) || Line(c, nx, ny);
-					t = c[x, y]; c[x, y] = c[nx, ny]; c[nx, ny] = t;
-					if (line == matching) return "swipe " + x + " " + y + " " + d.name;
-				}
-		return null;
-	}
-
 	/// <summary>A copy of level 1 to change, so that the shared tree stays as loaded.</summary>
 	static Data.Level Level1()
 	{
@@ -104,8 +65,7 @@ public class PlayTests : WorldTest
 		var level = Level1();
 		level.numToGet = new[] { 1, 1, 1, 0, 0, 0 };
 		Play(level);
-		for (int i = 0; i < 20 && GM.State == JMF_GAMESTATE.PLAY; i++) Player.Command(FindSwipe(true));
-		Engine.Run(2f);
+		PlayOut();
 		Root.Initialize();
 		Assert.True(Root.themes[0].levels[0].record.Cleared);
 		Assert.True(Root.themes[0].levels[0].record.Grade >= 1);
@@ -129,5 +89,71 @@ public class PlayTests : WorldTest
 		Player.Command("tap PlayReadyPopupHandler.OnClickRewardVideoButton");
 		Assert.Equal(1, Wallet.GetItemCount("extra_move"));
 		Assert.Equal(0, Wallet.GetItemCount("bomb_lollipop"));
+	}
+
+	[Fact]
+	public void PauseResumesTheSameBoardOrQuitsToTheMap()
+	{
+		Play(Root.themes[0].levels[0]);
+		var before = Enumerable.Range(0, 81).Select(i => GM[i % 9, i / 9].Piece.ColorIndex).ToArray();
+		Player.Command("back");
+		Assert.Equal("PausePopup", Scene.CurrentPopup().name);
+		Assert.Equal(JMF_GAMESTATE.PAUSE, GM.State);
+		Tap("PausePopupHandler.OnClickResume");
+		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
+		Assert.Equal(before, Enumerable.Range(0, 81).Select(i => GM[i % 9, i / 9].Piece.ColorIndex));
+		Player.Command("back");
+		Tap("PausePopupHandler.OnClickQuit");
+		Engine.Run(3f);
+		Assert.Equal("WorldScene", Scene.CurrentScene());
+	}
+
+	[Fact]
+	public void TheFailPopupReplaysTheLevelOrGoesBackToTheMap()
+	{
+		var level = Level1();
+		level.allowedMoves = 1;
+		level.numToGet = new[] { 500, 0, 0, 0, 0, 0 };
+		Play(level);
+		for (int round = 0; round < 2; round++)
+		{
+			Player.Command(FindSwipe(true));
+			Engine.Run(1f);
+			Tap("ContinuePopupHandler.OnClickQuit");
+			Assert.Equal("FailPopup", Scene.CurrentPopup().name);
+			Assert.Equal(round + 1, level.StraightFailCount);
+			if (round == 0)
+			{
+				Tap("FailPopupHandler.OnClickReplay");
+				Engine.Run(2f);
+				Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
+				Assert.Equal(1, GM.RemainingMoves);
+			}
+		}
+		Tap("FailPopupHandler.OnClickLevel");
+		Engine.Run(3f);
+		Assert.Equal("WorldScene", Scene.CurrentScene());
+	}
+
+	/// <summary>Level 10's ready popup unlocks extra moves, gives four to try and points at them;
+	/// the one taken adds its moves to the game.</summary>
+	[Fact]
+	public void LevelTenUnlocksExtraMovesAndGivesFourToTry()
+	{
+		Cleared(9, 3);
+		EnterWorld();
+		CloseUntil("none");
+		Tap("LevelItem@10.OnClick");
+		var ready = Live<PlayReadyPopupHandler>();
+		Assert.Equal(4, Wallet.GetItemCount("extra_move"));
+		Assert.True(ready.tutorialRoot.activeSelf);
+		Assert.Equal(BOOST_ITEM_TYPE.EXTRA_MOVE, ready.items[0].type);
+		Root.Initialize();
+		Assert.True(Root.gameData.record.ExtraMoveUnlocked);
+		Tap("PlayReadyPopupHandler.OnClickMask");
+		Tap("PlayReadyPopupHandler.OnClickPlay");
+		Engine.Run(4f);
+		Assert.Equal(3, Wallet.GetItemCount("extra_move"));
+		Assert.Equal(Root.themes[0].levels[9].allowedMoves + GameManager.ExtraMoves, GM.RemainingMoves);
 	}
 }

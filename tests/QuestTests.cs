@@ -15,22 +15,6 @@ public class QuestTests : PlayerTest
 	}
 
 	[Fact]
-	public void WeekdayQuestOpensTheNextLevelAfterAClearAndStartsOverAfterAFail()
-	{
-		QuestHelper.WeekdaysInit();
-		Assert.Equal(new[] { 1, 0, 0, 0, 0 }, QuestHelper.GetWeekdaysLevels().Values);
-		QuestHelper.SaveWeekdaysQuestLevelInfo(0, 2);
-		QuestHelper.SaveWeekdaysQuestLevelInfo(1, 1);
-		QuestHelper.WeekdaysInit();
-		Assert.Equal(new[] { 2, 1, 0, 0, 0 }, QuestHelper.GetWeekdaysLevels().Values);
-		QuestHelper.WeekdaysQuestFail();
-		QuestHelper.WeekdaysInit();
-		Assert.Equal(new[] { 1, 0, 0, 0, 0 }, QuestHelper.GetWeekdaysLevels().Values);
-		Assert.Equal(1, QuestHelper.GetWeekdaysQuestFailCount());
-		Assert.Equal(5, QuestHelper.GetWeekdaysLevels().Keys.Distinct().Count());
-	}
-
-	[Fact]
 	public void CalendarGivesTheDaysRewardOnceAndNotAgainThatDay()
 	{
 		Scene.ShowPopup("CalendarPopup");
@@ -40,6 +24,12 @@ public class QuestTests : PlayerTest
 		Assert.Equal(1, PlayerPrefs.GetInt("dailyRewardIndex"));
 		Assert.Equal(DateTime.Today.AddDays(1), DateTime.Parse(PlayerPrefs.GetString("dailyRewardDate")));
 		Assert.False(Scene.IsPopupOpen());
+		// The game is started again: the coins are kept.
+		Player.Quit();
+		Engine.Reset();
+		Wallet.Load();
+		Assert.Equal(20, Wallet.GetItemCount("coin"));
+		Player.Start();
 
 		Scene.ShowPopup("CalendarPopup");
 		Engine.Run(1f);
@@ -61,8 +51,6 @@ public class QuestTests : PlayerTest
 
 public class WeekendQuestTests : WorldTest
 {
-	static string[] Popups() { return Scene.OpenPopups().Concat(Scene.QueuedPopups()).ToArray(); }
-
 	[Fact]
 	public void QuestsWaitForTheirUnlockLevels()
 	{
@@ -97,5 +85,75 @@ public class WeekendQuestTests : WorldTest
 		Assert.False(QuestHelper.HasReward());
 		Assert.True(QuestHelper.IsGetWeekendQuestAllReward());
 		Assert.Empty(Engine.Errors);
+	}
+
+	/// <summary>The quest of the day, as the map announces it: on a weekend the weekend event and its
+	/// quest, on other days the weekday quest.</summary>
+	[Fact]
+	public void TheMapAnnouncesTheQuestOfTheDay()
+	{
+		Cleared(50, 3);
+		EnterWorld();
+		if (QuestHelper.IsShowWeekendQuest())
+		{
+			Assert.Equal("WeekendQuestPopup", Scene.CurrentPopup().name);
+			Assert.Equal("0/" + QuestHelper.GetEvent().quests[0].quantity, Live<WorldOverlayHandler>().weekendCollect.text);
+			Assert.DoesNotContain("WeekdaysQuestPopup", Popups());
+		}
+		else
+		{
+			Assert.Equal("WeekdaysQuestPopup", Scene.CurrentPopup().name);
+			Assert.DoesNotContain("WeekendQuestPopup", Popups());
+			Tap("WeekdaysQuestPopupHandler.OnClickPlay");
+			Engine.Run(3f);
+			Assert.Equal("WeekdaysQuestScene", Scene.CurrentScene());
+		}
+		EnterWorld();
+		Assert.DoesNotContain("WeekendQuestPopup", Popups());
+		Assert.DoesNotContain("WeekdaysQuestPopup", Popups());
+	}
+
+	/// <summary>The weekday quest from its scene: a cleared level opens the next, a failed one sends
+	/// the quest back to its first level.</summary>
+	[Fact]
+	public void TheWeekdayQuestOpensTheNextLevelAfterAWinAndStartsOverAfterAFail()
+	{
+		Cleared(60, 3);
+		var monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
+		PlayerPrefs.SetString("QuestHelper.Weekdays", "{\"week\":\"" + monday.ToString("yyyyMMdd") + "\",\"levels\":[10,20,30,40,50],\"states\":[1,0,0,0,0],\"fails\":0,\"rewarded\":false,\"shown\":true}");
+		QuestHelper.WeekdaysInit();
+		var levels = QuestHelper.GetWeekdaysLevels().Keys.ToList();
+		var goals = levels.Select(l => l.numToGet).ToList();
+		try
+		{
+			levels[0].numToGet = new[] { 1, 1, 1, 0, 0, 0 };
+			levels[1].numToGet = new[] { 500, 0, 0, 0, 0, 0 };
+			Player.Start();
+			Engine.Run(2f);
+			Scene.ChangeUnityScene("WeekdaysQuestScene", "WeekdaysQuestScene", "NONE", "Loading");
+			Engine.Run(4f);
+			Tap("QuestLevelItem@1.OnClick");
+			Tap("WeekdaysQuestReadyPopupHandler.OnClickPlay");
+			Engine.Run(3f);
+			PlayOut();
+			CloseUntil("ClearPopup");
+			Tap("ClearPopupHandler.OnClickNext");
+			Engine.Run(6f);
+			Assert.Equal(new[] { 2, 1, 0, 0, 0 }, QuestHelper.GetWeekdaysLevels().Values);
+			Assert.Equal("WeekdaysQuestReadyPopup", Scene.CurrentPopup().name);
+
+			Tap("WeekdaysQuestReadyPopupHandler.OnClickPlay");
+			Engine.Run(3f);
+			PlayOut();
+			Tap("ContinuePopupHandler.OnClickQuit");
+			Tap("WeekdaysQuestPopupHandler.OnClickClose");
+			Assert.Equal("WeekdaysQuestFailPopup", Scene.CurrentPopup().name);
+			Assert.Equal(new[] { 1, 0, 0, 0, 0 }, QuestHelper.GetWeekdaysLevels().Values);
+			Assert.Equal(1, QuestHelper.GetWeekdaysQuestFailCount());
+		}
+		finally
+		{
+			for (int i = 0; i < levels.Count; i++) levels[i].numToGet = goals[i];
+		}
 	}
 }

@@ -76,4 +76,30 @@ public class StoreTests : WorldTest
 		EnterWorld();
 		Assert.True(Live<WorldOverlayHandler>().sixtyPercentOffCoinsSale1Button.activeSelf);
 	}
+
+	[Fact]
+	public void RestoreFindsNothingToRestoreAndUnlocksTheScreen()
+	{
+		OpenStore();
+		Player.Command("tap StorePopupHandler.OnClickRestore");
+		Assert.False(Scene.IsLocked);
+		Assert.Equal(1, PlayerPrefs.GetInt("PriveLioPlatform.UncleBill.Restored"));
+		Assert.Equal(0, Wallet.GetItemCount("adsfree"));
+	}
+
+	/// <summary>The sale offered at the map's start is refused by the store: nothing is granted, the
+	/// offer stays, and the popup closes.</summary>
+	[Fact]
+	public void ARefusedSalePurchaseGrantsNothingAndKeepsTheOffer()
+	{
+		Cleared(1, 3);
+		EnterWorld();
+		CloseUntil("SixtyPercentOffCoinsSale1Popup");
+		Tap("SixtyPercentOffCoinsSale1PopupHandler.OnClickBuy");
+		Assert.Equal(0, Wallet.GetItemCount("coin"));
+		Assert.False(Scene.IsLocked);
+		Assert.NotEqual("SixtyPercentOffCoinsSale1Popup", Scene.CurrentPopup().name);
+		Assert.False(PlayerPrefs.HasKey("60PerOffCoinsSale1BuyTime"));
+		Assert.True(Live<WorldOverlayHandler>().sixtyPercentOffCoinsSale1Button.activeSelf);
+	}
 }
