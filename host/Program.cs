@@ -301,8 +301,8 @@ public static class Player
 	}
 
 	/// <summary>The board as rows of letters: the first letter of each jewel's colour (in lower case
-	/// for a chameleon), T for a treasure, * for another piece, . for an empty cell, # for a cell a panel fills (a jam jar,
-	/// a lava cake plate) and a space for a hole.</summary>
+	/// for a chameleon), T for a treasure, * for another piece, . for an empty cell, # for a cell a
+	/// panel fills (a jam jar, a lava cake plate) and a space for a hole.</summary>
 	static string BoardText(GameManager gm)
 	{
 		var sb = new StringBuilder();
