@@ -8,6 +8,9 @@ using Xunit;
 
 public class PlayTests : WorldTest
 {
+	/// <summary>The colour of each cell, row by row.</summary>
+	static int[] Colors() { return Enumerable.Range(0, 81).Select(i => GM[i % 9, i / 9].Piece.ColorIndex).ToArray(); }
+
 	/// <summary>A copy of level 1 to change, so that the shared tree stays as loaded.</summary>
 	static Data.Level Level1()
 	{
@@ -22,9 +25,9 @@ public class PlayTests : WorldTest
 		Play(Root.themes[0].levels[0]);
 		// A line elsewhere on the board does not keep a swap that makes none of its own.
 		foreach (var b in new[] { GM[0, 8], GM[1, 8], GM[2, 8] }) b.Piece.ColorIndex = GM[3, 8].Piece.ColorIndex == 0 ? 1 : 0;
-		var before = Enumerable.Range(0, 81).Select(i => GM[i % 9, i / 9].Piece.ColorIndex).ToArray();
+		var before = Colors();
 		Assert.Equal("no swap", Player.Command(FindSwipe(false)));
-		Assert.Equal(before, Enumerable.Range(0, 81).Select(i => GM[i % 9, i / 9].Piece.ColorIndex));
+		Assert.Equal(before, Colors());
 		Assert.Equal(25, GM.RemainingMoves);
 
 		Assert.Equal("", Player.Command(FindSwipe(true)));
@@ -95,13 +98,13 @@ public class PlayTests : WorldTest
 	public void PauseResumesTheSameBoardOrQuitsToTheMap()
 	{
 		Play(Root.themes[0].levels[0]);
-		var before = Enumerable.Range(0, 81).Select(i => GM[i % 9, i / 9].Piece.ColorIndex).ToArray();
+		var before = Colors();
 		Player.Command("back");
 		Assert.Equal("PausePopup", Scene.CurrentPopup().name);
 		Assert.Equal(JMF_GAMESTATE.PAUSE, GM.State);
 		Tap("PausePopupHandler.OnClickResume");
 		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);
-		Assert.Equal(before, Enumerable.Range(0, 81).Select(i => GM[i % 9, i / 9].Piece.ColorIndex));
+		Assert.Equal(before, Colors());
 		Player.Command("back");
 		Tap("PausePopupHandler.OnClickQuit");
 		Engine.Run(3f);

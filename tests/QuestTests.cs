@@ -51,6 +51,9 @@ public class QuestTests : PlayerTest
 
 public class WeekendQuestTests : WorldTest
 {
+	/// <summary>The week the stored quest progress belongs to: this week's Monday.</summary>
+	static string Week { get { return DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7)).ToString("yyyyMMdd"); } }
+
 	[Fact]
 	public void QuestsWaitForTheirUnlockLevels()
 	{
@@ -65,8 +68,7 @@ public class WeekendQuestTests : WorldTest
 	[Fact]
 	public void ClaimingTheLastWeekendQuestAddsItsRewardsOnceAndOffersNoFurtherQuest()
 	{
-		var monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
-		PlayerPrefs.SetString("QuestHelper.Weekend", "{\"week\":\"" + monday.ToString("yyyyMMdd") + "\",\"questNumber\":3,\"collectCount\":0,\"totalCount\":100,\"rewardedCount\":2,\"shown\":true}");
+		PlayerPrefs.SetString("QuestHelper.Weekend", "{\"week\":\"" + Week + "\",\"questNumber\":3,\"collectCount\":0,\"totalCount\":100,\"rewardedCount\":2,\"shown\":true}");
 		Cleared(30, 3);
 		QuestHelper.Init();
 		var rewards = QuestHelper.GetEvent().quests[2].rewardItems;
@@ -119,8 +121,7 @@ public class WeekendQuestTests : WorldTest
 	public void TheWeekdayQuestOpensTheNextLevelAfterAWinAndStartsOverAfterAFail()
 	{
 		Cleared(60, 3);
-		var monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
-		PlayerPrefs.SetString("QuestHelper.Weekdays", "{\"week\":\"" + monday.ToString("yyyyMMdd") + "\",\"levels\":[10,20,30,40,50],\"states\":[1,0,0,0,0],\"fails\":0,\"rewarded\":false,\"shown\":true}");
+		PlayerPrefs.SetString("QuestHelper.Weekdays", "{\"week\":\"" + Week + "\",\"levels\":[10,20,30,40,50],\"states\":[1,0,0,0,0],\"fails\":0,\"rewarded\":false,\"shown\":true}");
 		QuestHelper.WeekdaysInit();
 		var levels = QuestHelper.GetWeekdaysLevels().Keys.ToList();
 		var goals = levels.Select(l => l.numToGet).ToList();
