@@ -178,7 +178,7 @@ public class ContinuePopupHandler : MonoBehaviour,IPopupWnd {
     }
 
     void OnClickRewardVideoButton(tk2dUIItem button) {
-        if (isShownVideoAd) {
+        if (isShownVideoAd || closedPopup) {
             return;
         }
 
@@ -351,6 +351,7 @@ public class ContinuePopupHandler : MonoBehaviour,IPopupWnd {
         {
             if (success)
             {
+                closedPopup = true;
                 GameManager.EquipItems(false, true, false);
                 Scene.ClosePopup("ContinuePopup", CONTINUE_RESULT.CONTINUE);
             }

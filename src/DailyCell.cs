@@ -95,6 +95,7 @@ public class DailyCell : MonoBehaviour {
 	public void Reset(DAILY_ITEM_TYPE _type, int _rewardCount) {
 		shine.SetActive(false);
 		icon.transform.localScale = Vector3.one;
+		text.transform.localScale = Vector3.one;
 		icon.transform.localPosition = iconStartPos;
 		Type = _type;
 		RewardCount = _rewardCount;

@@ -18,7 +18,7 @@ public class DashBound :MonoBehaviour {
 		float new_border = blockScale * border*0.01f;
 		float new_round = blockScale * round*0.01f;
 		float new_lineWidth = blockScale * lineWidth*0.01f;
-		float new_lineUVScale = 3.0f;
+		float new_lineUVScale = lineUVScale;
 		
 		if (mesh != null) {
 			// The old mesh is destroyed before a new one is built, so repeated calls don't pile up
@@ -38,7 +38,7 @@ public class DashBound :MonoBehaviour {
 		// 0.14.
 		float new_round = rc.width * round * 0.01f;
 		float new_lineWidth = blockScale * lineWidth*0.01f;
-		float new_lineUVScale = 3.0f;
+		float new_lineUVScale = lineUVScale;
 		
 		if (mesh != null) {
 			DestroyImmediate(mesh, true);

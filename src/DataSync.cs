@@ -1,5 +1,6 @@
 using Facebook.Unity;
 using Firebase.Auth;
+using Firebase.Extensions;
 using Firebase.Storage;
 using JsonFx.Json;
 using System;
@@ -132,7 +133,7 @@ public static class DataSync
         // One object per Firebase user, "<uid>/data.json"; each upload replaces the previous save.
         string userpath = auth.CurrentUser.UserId + "/data.json";
         RESULT result = RESULT.SUCCESS;
-        var uploadTask = storage_ref.Child(userpath).PutBytesAsync(data).ContinueWith((task) =>
+        var uploadTask = storage_ref.Child(userpath).PutBytesAsync(data).ContinueWithOnMainThread((task) =>
         {
             if (task.IsFaulted || task.IsCanceled)
             {
@@ -161,7 +162,7 @@ public static class DataSync
         string data = string.Empty;
         RESULT result = RESULT.SUCCESS;
         // Capped at 1024*1024 = 1,048,576 bytes; a larger save fails instead of being read.
-        storage_ref.Child(path).GetBytesAsync(1024*1024).ContinueWith((task) =>
+        storage_ref.Child(path).GetBytesAsync(1024*1024).ContinueWithOnMainThread((task) =>
         {
             if (!task.IsFaulted)
             {

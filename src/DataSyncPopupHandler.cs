@@ -106,6 +106,7 @@ public class DataSyncPopupHandler : MonoBehaviour, IPopupWnd
         // The newline splits date and time over two lines in the label.
         localTime.text = DateTime.Now.ToString("yyyy-MM-dd\nHH:mm:ss");
         localStage.text = "Stage_" + GetCurrentLevel().GlobalIndex;
+        loadBtn.SetActive(false);
 
         DataSync.Download((DataSync.RESULT result, string data) =>
         {
@@ -215,9 +216,9 @@ public class DataSyncPopupHandler : MonoBehaviour, IPopupWnd
             }
         }
 
-        // Runs over the local inventory count while reading userData.items, so both lists need
-        // matching length and order.
-        for (int i = 0; i < PriveLio.Wallet.inventory.Count; ++i)
+        // Each saved item is matched to the local one by id; local items the save lacks keep their
+        // counts.
+        for (int i = 0; i < userData.items.Count; ++i)
         {
             PriveLio.InventoryItem temp_item = PriveLio.Wallet.Get(userData.items[i].id);
             temp_item.count = userData.items[i].count;

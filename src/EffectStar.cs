@@ -60,7 +60,7 @@ public class EffectStar : MonoBehaviour
         while (tick > 0.0f)
         {
             // 2 * 0.1 / 2.5 = 0.08, so alpha ramps 0 to 1 over the first 0.02 s (tick 0.09 gives
-            // 0.5), then holds until tick drops below 0.02.
+            // 0.5), then holds until tick drops below 0.02 and fades to 0 over the last 0.02 s.
             if (tick > ((2.0f * TARGET_TICK) / 2.5f))
             {
                 alpha = (TARGET_TICK - tick) / (TARGET_TICK / 5.0f);
@@ -69,7 +69,7 @@ public class EffectStar : MonoBehaviour
             }
             else if (tick < ((TARGET_TICK / 5.0f)))
             {
-                alpha = ((TARGET_TICK / 5.0f) - tick) / (TARGET_TICK / 5.0f);
+                alpha = tick / (TARGET_TICK / 5.0f);
                 if (alpha > 1.0f)
                     alpha = 1.0f;
             }

@@ -102,8 +102,8 @@ public class WeekdaysQuestPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
 	{
 		System.DateTime endDate = QuestHelper.GetWeekdaysEndDate();
 		System.TimeSpan remain = endDate - System.DateTime.Now;
-		// Loop ends when h, m and s all reach zero; remaining days are not tested.
-		while(remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0)
+		// Loop ends when d, h, m and s all reach zero.
+		while(remain.Days > 0 || remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0)
 		{
 			remain = endDate - System.DateTime.Now;
 			int hours = 24 * remain.Days + remain.Hours;

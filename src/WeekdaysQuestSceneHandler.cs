@@ -261,8 +261,7 @@ public class WeekdaysQuestSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         var endDate = QuestHelper.GetWeekdaysEndDate();
         var remain = endDate - DateTime.Now;
         
-        // Days are not tested, so exactly whole days left stops the loop at once.
-        while (remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0) {
+        while (remain.Days > 0 || remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0) {
             remain = endDate - DateTime.Now;
             // Days are folded into hours, so more than a day shows as 25:00:00 and so on, not
             // wrapped.

@@ -84,9 +84,7 @@ public class WeekendQuestPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase
         System.DateTime endDate  = QuestHelper.GetWeekendEndDate();
         System.TimeSpan remain = endDate - System.DateTime.Now;
 
-        // The components are checked rather than the total, so a remainder of whole days with zero
-        // hours, minutes and seconds ends the loop early.
-        while(remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0)
+        while(remain.Days > 0 || remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0)
         {
             remain = endDate - System.DateTime.Now;
             // Days are folded into hours so the display can exceed 24, e.g. 1 day 5 hours shows as

@@ -209,10 +209,8 @@ public class WorldOverlayHandler : MonoBehaviour, IUIOverlay, IHandlerBase
 	{
 		var remain = rewardTime - DateTime.Now;
 
-		// The loop tests only the Seconds, Minutes and Hours parts, so a remaining span of exactly
-		// whole days (for example 1.00:00:00) reads as finished, and a negative span keeps
-		// negative parts and ends the loop at once.
-		while( remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0 )
+		// A negative span keeps negative parts and ends the loop at once.
+		while( remain.Days > 0 || remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0 )
 		{
 			remain = rewardTime - DateTime.Now;
 			yield return new WaitForSeconds( 1 );
@@ -264,7 +262,7 @@ public class WorldOverlayHandler : MonoBehaviour, IUIOverlay, IHandlerBase
 		var endDate = QuestHelper.GetWeekendEndDate();
 		var remain = endDate - DateTime.Now;
 
-		while( remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0 )
+		while( remain.Days > 0 || remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0 )
 		{
 			remain = endDate - DateTime.Now;
 
@@ -286,7 +284,7 @@ public class WorldOverlayHandler : MonoBehaviour, IUIOverlay, IHandlerBase
 		var endDate = QuestHelper.GetWeekdaysEndDate();
 		var remain = endDate - DateTime.Now;
 
-		while( remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0 )
+		while( remain.Days > 0 || remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0 )
 		{
 			remain = endDate - DateTime.Now;
 
@@ -317,9 +315,7 @@ public class WorldOverlayHandler : MonoBehaviour, IUIOverlay, IHandlerBase
 
 		var remainTime = SaleEndTime - DateTime.Now;
 
-		// Same part-based test as the other timers: a span of exact whole days stops the countdown
-		// at once and hides the button.
-		while( remainTime.Seconds > 0 || remainTime.Minutes > 0 || remainTime.Hours > 0 )
+		while( remainTime.Days > 0 || remainTime.Seconds > 0 || remainTime.Minutes > 0 || remainTime.Hours > 0 )
 		{
 			remainTime = SaleEndTime - DateTime.Now;
 			// This text is never committed with Commit(), unlike the quest timers.
@@ -340,7 +336,7 @@ public class WorldOverlayHandler : MonoBehaviour, IUIOverlay, IHandlerBase
 	{
 		var remain = WeekendSaleEndTime - DateTime.Now;
 
-		while( remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0 )
+		while( remain.Days > 0 || remain.Seconds > 0 || remain.Minutes > 0 || remain.Hours > 0 )
 		{
 			remain = WeekendSaleEndTime - DateTime.Now;
 
@@ -371,7 +367,7 @@ public class WorldOverlayHandler : MonoBehaviour, IUIOverlay, IHandlerBase
 
 		var remainTime = SaleEndTime - DateTime.Now;
 
-		while( remainTime.Seconds > 0 || remainTime.Minutes > 0 || remainTime.Hours > 0 )
+		while( remainTime.Days > 0 || remainTime.Seconds > 0 || remainTime.Minutes > 0 || remainTime.Hours > 0 )
 		{
 			remainTime = SaleEndTime - DateTime.Now;
 			sweettasteboxTimerText.text = string.Format(  "{0:D2}:{1:D2}:{2:D2}", remainTime.Hours + (remainTime.Days*24), remainTime.Minutes, remainTime.Seconds );
@@ -682,10 +678,10 @@ public class WorldOverlayHandler : MonoBehaviour, IUIOverlay, IHandlerBase
 				return false;
 			}
 
-			// The buy time is not cleared here, so every later call takes this branch and rewrites
-			// the same end time from the same buy time.
+			// The buy time is reset to NONE, so the regular expiry cycle takes over again.
 			endTimeString = nextOpenTime.AddDays( 2 ).ToString( "yyyyMMddHHmmss" );
 			PlayerPrefs.SetString( "60PerOffCoinsSale1EndTime", endTimeString );
+			PlayerPrefs.SetString( "60PerOffCoinsSale1BuyTime", "NONE" );
 			PlayerPrefs.Save();
 			return true;
 		}

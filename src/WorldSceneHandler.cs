@@ -867,6 +867,8 @@ public class WorldSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		}
 		this.StopCoroutine("CoScrollManager");
 		this.StopCoroutine("CoAnimationStar");
+		this.StopCoroutine("CoWeekendQuestTimer");
+		this.StopCoroutine("CoWeekdaysQuestTimer");
 		Scene.CloseOverlay("WorldOverlay");
 	}
 

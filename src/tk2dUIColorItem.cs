@@ -107,7 +107,7 @@ public class tk2dUIColorItem : MonoBehaviour
 					if(component != null && DKTool.GetMemberValue(component, "color", out c)) {
 						// A child carrying its own tk2dUIColorItem fades to that item's downColor
 						// instead of this one's.
-						tk2dUIColorItem child = (component as Component).GetComponent<tk2dUIColorItem>();
+						tk2dUIColorItem child = trans[i].GetComponent<tk2dUIColorItem>();
 						if(child == null) {
 							colorObjects.Add(component, new ColorSet(c, downColor));
 						}

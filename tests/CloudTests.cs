@@ -38,6 +38,8 @@ public class CloudTests : WorldTest
 		Wallet.Load();
 		Cleared(5, 1);
 		Wallet.Use("coin", 70);
+		// An item that the save does not hold, as after an update.
+		Wallet.Gain("new_booster", 2, "test");
 		EnterWorld();
 		CloseUntil("none");
 		Tap("WorldOverlayHandler.OnClickDataSync");
@@ -48,6 +50,7 @@ public class CloudTests : WorldTest
 		Tap("DataSyncSuccessPopupHandler.OnClickOK");
 
 		Assert.Equal(70, Wallet.GetItemCount("coin"));
+		Assert.Equal(2, Wallet.GetItemCount("new_booster"));
 		Assert.Equal(6, Root.TotalStarCount);
 		Assert.False(Root.themes[0].levels[2].record.Cleared);
 		Assert.Equal("WorldScene", Scene.CurrentScene());

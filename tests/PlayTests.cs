@@ -54,7 +54,10 @@ public class PlayTests : WorldTest
 		Assert.Equal("ContinuePopup", Scene.CurrentPopup().name);
 
 		Player.Command("tap ContinuePopupHandler.OnClickContinue");
+		// The video button takes no press while the paid continue closes the popup.
+		Player.Command("tap ContinuePopupHandler.OnClickRewardVideoButton");
 		Engine.Run(2f);
+		Assert.DoesNotContain("rewarded video", log.ToString());
 		Assert.False(Scene.IsPopupOpen());
 		Assert.Equal(10, Wallet.GetItemCount("coin"));
 		Assert.Equal(JMF_GAMESTATE.PLAY, GM.State);

@@ -43,6 +43,27 @@ public abstract class PlayerTest : IDisposable
 	protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 }
 
+public class ColorItemTests : PlayerTest
+{
+	[Fact]
+	public void APressTintsAChildThatHasOnlyAPlainRenderer()
+	{
+		var button = new GameObject("button");
+		button.AddComponent<tk2dUIItem>();
+		var glow = new GameObject("glow");
+		glow.transform.SetParent(button.transform, false);
+		var renderer = glow.AddComponent<MeshRenderer>();
+		renderer.sharedMaterial = new Material();
+		var tint = button.AddComponent<tk2dUIColorItem>();
+		tint.includeChildren = true;
+		tint.downColor = new Color(1f, 0f, 0f);
+		tint.Invalidate();
+		button.SendMessage("ButtonDown");
+		Engine.Run(1f);
+		Assert.Equal(new Color(1f, 0f, 0f), renderer.material.color);
+	}
+}
+
 public class DKToolTests
 {
 	[Fact]

@@ -75,6 +75,21 @@ public class StoreTests : WorldTest
 		PlayerPrefs.SetString("60PerOffCoinsSale1EndTime", DateTime.Now.AddDays(-15).ToString("yyyyMMddHHmmss"));
 		EnterWorld();
 		Assert.True(Live<WorldOverlayHandler>().sixtyPercentOffCoinsSale1Button.activeSelf);
+
+		// The countdowns go on past the moment when exactly one day is left.
+		var end = DateTime.Now.AddDays(1).AddSeconds(3);
+		PlayerPrefs.SetString("60PerOffCoinsSale1EndTime", end.ToString("yyyyMMddHHmmss"));
+		PlayerPrefs.SetString("SweetTasteBoxEndTime", end.ToString("yyyyMMddHHmmss"));
+		EnterWorld();
+		while (DateTime.Now < end.AddDays(-1).AddSeconds(1)) Engine.Run(1f);
+		Assert.True(Live<WorldOverlayHandler>().sixtyPercentOffCoinsSale1Button.activeSelf);
+		Assert.True(Live<WorldOverlayHandler>().sweettasteboxButton.activeSelf);
+
+		// Sixteen days after a purchase, the window that reopened has ended: no offer comes back.
+		PlayerPrefs.SetString("60PerOffCoinsSale1BuyTime", DateTime.Now.AddDays(-17).ToString("yyyyMMddHHmmss"));
+		PlayerPrefs.DeleteKey("60PerOffCoinsSale1PopupSawTime");
+		EnterWorld();
+		Assert.DoesNotContain("SixtyPercentOffCoinsSale1Popup", Popups());
 	}
 
 	[Fact]

@@ -1,9 +1,10 @@
-// Stand-in for the Firebase SDK (App, Analytics, Messaging, Auth, Storage). Analytics logs;
+// Stand-in for the Firebase SDK (App, Analytics, Messaging, Auth, Storage, Extensions). Analytics logs;
 // Messaging hands the game a device token it makes, once; Auth signs in the Facebook stand-in's
 // user and, as on a device, keeps that user (a file under Application.persistentDataPath) from one
 // start to the next, until sign-out; Storage keeps files in a local folder, the setting
 // FIREBASE_STORAGE_PATH (by default "cloud" under Application.persistentDataPath), with the size
-// limit and the "object not found" error its callers check.
+// limit and the "object not found" error its callers check; Extensions hands continuations to the
+// main thread.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -199,5 +200,15 @@ namespace Firebase.Storage
 				return Task.FromException<byte[]>(new StorageException(StorageException.ErrorUnknown, "The object is larger than the maximum download size."));
 			return Task.FromResult(bytes);
 		}
+	}
+}
+
+namespace Firebase.Extensions
+{
+	/// <summary>Runs a task's continuation on the main thread, where Unity objects may be touched:
+	/// the stand-in engine queues a continuation that the main thread makes back to it.</summary>
+	public static class TaskExtension
+	{
+		public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation) { return task.ContinueWith(continuation); }
 	}
 }
