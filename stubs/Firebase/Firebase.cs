@@ -1,10 +1,10 @@
-// Stand-in for the Firebase SDK (App, Analytics, Messaging, Auth, Storage, Extensions). Analytics logs;
-// Messaging hands the game a device token it makes, once; Auth signs in the Facebook stand-in's
-// user and, as on a device, keeps that user (a file under Application.persistentDataPath) from one
-// start to the next, until sign-out; Storage keeps files in a local folder, the setting
-// FIREBASE_STORAGE_PATH (by default "cloud" under Application.persistentDataPath), with the size
-// limit and the "object not found" error its callers check; Extensions hands continuations to the
-// main thread.
+// Stand-in for the Firebase SDK (App, Analytics, Messaging, Auth, Storage, Extensions). Analytics
+// logs; Messaging hands the game a device token it makes, once; Auth signs in the Facebook
+// stand-in's user and, as on a device, keeps that user (a file under
+// Application.persistentDataPath) from one start to the next, until sign-out; Storage keeps files
+// in a local folder, the setting FIREBASE_STORAGE_PATH (by default "cloud" under
+// Application.persistentDataPath), with the size limit and the "object not found" error its
+// callers check; Extensions hands continuations to the main thread.
 using System;
 using System.IO;
 using System.Threading.Tasks;
