@@ -93,7 +93,7 @@ public class ContinuePopupHandler : MonoBehaviour,IPopupWnd {
         // Sets the shown value and the target to the same balance, so the popup opens without a
         // count-up animation.
         txCurrentCoin.Value = Wallet.GetItemCount("coin");
-		title.text = GetTileByFailReason( JMFUtils.GM.GameoverReason );
+		title.text = GetTitleByFailReason( JMFUtils.GM.GameoverReason );
 		title.Commit();
 
 		ArrangeMission(level);
@@ -319,20 +319,20 @@ public class ContinuePopupHandler : MonoBehaviour,IPopupWnd {
         ++missionCount;
     }
 
-    string GetTileByFailReason(GAMEOVER_REASON reason) {
-        string tile = "Out Of Moves!";
+    string GetTitleByFailReason(GAMEOVER_REASON reason) {
+        string titleText = "Out Of Moves!";
         switch (reason) {
             case GAMEOVER_REASON.TIMEBOMB:
-                tile = "The Bomb Burst!";
+                titleText = "The Bomb Burst!";
                 break;
             case GAMEOVER_REASON.MOVE:
-                tile = "Out Of Moves!";
+                titleText = "Out Of Moves!";
                 break;
             default:
                 Debug.Log("Unknown GameOver Reason");
                 break;
         }
-        return tile;        
+        return titleText;        
     }
 
     void ShowVideoAd() {

@@ -251,8 +251,8 @@ public class CustomJsonLoader : MonoBehaviour
             {
                 if (levels.panelInfos != null)
                 {
-                    string dust = levels.panelInfos[idx];
-                    if (dust != string.Empty)
+                    string panelInfo = levels.panelInfos[idx];
+                    if (panelInfo != string.Empty)
                     {
                         _PieceEntry = JsonFx.Json.JsonReader.Deserialize<PieceEntry>(levels.panelInfos[idx]);
                         if (_PieceEntry.PieceInfo != null)

@@ -73,7 +73,7 @@ public class CustomSerialize : MonoBehaviour
     /// Both branches of Type give identical values. Only slot 1 is written, so the array needs at
     /// least 2 entries. Unlisted attack types get 0, and all six pancake types share 6.
     /// </summary>
-    void IntergrationBossAttackProbabiltyIndex(int Type, BOSS_ATTACK_TYPE witchbossType)
+    void IntegrationBossAttackProbabilityIndex(int Type, BOSS_ATTACK_TYPE witchbossType)
     {
         if (Type == 1)
         {
@@ -165,7 +165,7 @@ public class CustomSerialize : MonoBehaviour
     /// Same table as the normal attack, written to slot 1 of the angry array. The array needs at
     /// least 2 entries.
     /// </summary>
-    void IntergrationBossAngryAttackProbabilityProbabiltyIndex(int Type, BOSS_ATTACK_TYPE witchbossType )
+    void IntegrationBossAngryAttackProbabilityIndex(int Type, BOSS_ATTACK_TYPE witchbossType )
     {
         if (Type == 1)
         {

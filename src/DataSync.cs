@@ -176,8 +176,8 @@ public static class DataSync
                 {
                     // Only the first inner exception is checked: a StorageException with error
                     // code -13010 gives FILE_NOT_FOUND, anything else FAIL.
-                    var storaeException = exception.InnerExceptions[0] as Firebase.Storage.StorageException;
-                    if (storaeException != null && storaeException.ErrorCode == -13010)
+                    var storageException = exception.InnerExceptions[0] as Firebase.Storage.StorageException;
+                    if (storageException != null && storageException.ErrorCode == -13010)
                         result = RESULT.FILE_NOT_FOUND;
                     else
                         result = RESULT.FAIL;

@@ -35,9 +35,9 @@ public class EpisodePurchasePopupHandler : MonoBehaviour, IPopupWnd
 
         var currentStarCount = DataContainer<Data.Root>.Data.TotalStarCount;
         // Goes to zero or below if the player already has enough stars; nothing clamps it.
-        var requireStartCount = episode.requireStarCount - currentStarCount;
+        var requireStarCount = episode.requireStarCount - currentStarCount;
 
-        requireStarCountText.text = requireStartCount.ToString();
+        requireStarCountText.text = requireStarCount.ToString();
         requireStarCountText.Commit();
     }
     

@@ -381,14 +381,14 @@ public class PlayReadyPopupHandler : MonoBehaviour, IPopupWnd
                 if (level.specialPieces[i] <= 0)
                     continue;
 
-                float cnt = 0.85f;
+                float scale = 0.85f;
                 // Special piece index 7 uses a smaller icon scale than the others.
                 if (i == 7)
-                    cnt = 0.7f;
+                    scale = 0.7f;
 
                 SetMissionInfo(ref missionCount,
                                 MissionHelper.GetSpecialJewelSpriteName((SJ_COMBINE_TYPE)i, null, -1),
-                                level.specialPieces[i].ToString(),cnt);
+                                level.specialPieces[i].ToString(),scale);
 
             }
         }

@@ -7,7 +7,7 @@ public class ScoreProgress : MonoBehaviour {
     public tk2dSlicedSprite progressFg;
     public tk2dSprite[] stars;
     private bool[] isAchievedScores = new bool[3];
-    private float boarder = 0.33333334f;
+    private float border = 0.33333334f;
 
     void OnEnable() {
         JMFRelay.OnGameReady += OnGameReady;
@@ -63,12 +63,12 @@ public class ScoreProgress : MonoBehaviour {
             progressFg.borderRight = 0;
         }
         else if (width < 30) {
-            progressFg.borderLeft = boarder;
+            progressFg.borderLeft = border;
             progressFg.borderRight = 0;
         }
         else {
-            progressFg.borderLeft = boarder;
-            progressFg.borderRight = boarder;
+            progressFg.borderLeft = border;
+            progressFg.borderRight = border;
         }
 
         progressFg.dimensions = new Vector2(width, 21);

@@ -15,7 +15,7 @@ public class WeekendQuestMold : MonoBehaviour {
 	public Transform progressBee;
 
 	Data.WeekendQuest quest;
-	float boarder = 5f / 15f;
+	float border = 5f / 15f;
 
 	/// <summary>
 	/// Shows locked, current or cleared by comparing the quest index with the current quest number;
@@ -78,13 +78,13 @@ public class WeekendQuestMold : MonoBehaviour {
 		}
 		else if(progressFgWidth < 30f)
 		{
-			progressFg.borderLeft = boarder;
+			progressFg.borderLeft = border;
 			progressFg.borderRight = 0f;
 		}
 		else
 		{
-			progressFg.borderLeft = boarder;
-			progressFg.borderRight = boarder;
+			progressFg.borderLeft = border;
+			progressFg.borderRight = border;
 		}
 		
 		
