@@ -56,8 +56,8 @@ public class DailyCell : MonoBehaviour {
 			// Likewise, a first count of 0 leaves the text untouched.
 			if(rewardCount == value)	return;
 			rewardCount = value;
-			// Type value 0 shows the bare number; other types get an x prefix, so 5 becomes x5.
-			text.text 	= ((int)Type == 0)? rewardCount.ToString() : "x"+rewardCount.ToString();
+			// A coin shows the bare number; other types get an x prefix, so 5 becomes x5.
+			text.text 	= (Type == DAILY_ITEM_TYPE.COIN)? rewardCount.ToString() : "x"+rewardCount.ToString();
 			text.Commit();
 		}
 	}

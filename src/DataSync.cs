@@ -175,9 +175,9 @@ public static class DataSync
                 if( exception != null )
                 {
                     // Only the first inner exception is checked: a StorageException with error
-                    // code -13010 gives FILE_NOT_FOUND, anything else FAIL.
+                    // code ErrorObjectNotFound gives FILE_NOT_FOUND, anything else FAIL.
                     var storageException = exception.InnerExceptions[0] as Firebase.Storage.StorageException;
-                    if (storageException != null && storageException.ErrorCode == -13010)
+                    if (storageException != null && storageException.ErrorCode == StorageException.ErrorObjectNotFound)
                         result = RESULT.FILE_NOT_FOUND;
                     else
                         result = RESULT.FAIL;

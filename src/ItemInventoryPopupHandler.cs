@@ -69,8 +69,8 @@ public class ItemInventoryPopupHandler : MonoBehaviour, IPopupWnd, IHandlerBase 
 	#region IPopupWnd
 	public void OnEnterPopup(object param)
 	{
-		// The loop assumes cells and badges each hold at least nine entries, one per listed item.
-		for(int n = 0; n < 9; ++n)
+		// The loop assumes cells and badges each hold at least one entry per listed item.
+		for(int n = 0; n < items.Count; ++n)
 		{
 			cells[n].Reset(
 				CalendarCell.GetItemSpriteName(items[n])

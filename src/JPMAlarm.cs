@@ -48,9 +48,7 @@ public static class JPMAlarm
             target = rewardDate.Date.AddHours(19);
 
         var title = "LOLLIPOP MATCH3";
-        // The integer Random.Range excludes its upper bound, giving 0 to 2, so 3 must match
-        // DAILY_MESSAGES.Length.
-        var message = DAILY_MESSAGES[UnityEngine.Random.Range(0, 3)];
+        var message = DAILY_MESSAGES[UnityEngine.Random.Range(0, DAILY_MESSAGES.Length)];
 
         Alarm.Register("DailyAlarm", title, message, target, false);
     }

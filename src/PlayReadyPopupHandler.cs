@@ -107,15 +107,15 @@ public class PlayReadyPopupHandler : MonoBehaviour, IPopupWnd
 
         // 특수 조각 배열 초기화
         int[] levelSpecialPieces = level.specialPieces;
-        // Pads or truncates to 14 entries. For a collect-booster level the old values are copied;
+        // Pads or truncates to one entry per special piece. For a collect-booster level the old values are copied;
         // otherwise the read source is the new zeroed array, so every entry ends up 0.
-        level.specialPieces = new int[14];
+        level.specialPieces = new int[(int)SJ_COMBINE_TYPE.END];
         if (!level.isCollectBoosterGame)
         {
             levelSpecialPieces = level.specialPieces;
         }
 
-        for (int i = 0; i < 14; ++i)
+        for (int i = 0; i < (int)SJ_COMBINE_TYPE.END; ++i)
         {
             if (i < levelSpecialPieces.Length)
             {
@@ -159,9 +159,9 @@ public class PlayReadyPopupHandler : MonoBehaviour, IPopupWnd
             level.sinkers[i] = levelSinkers[i];
         }
 
-        int[] levelBlockerCount = new int[4];
+        int[] levelBlockerCount = new int[(int)BLOCKER_TYPE.END];
 
-        // Blocker counts are widened to 4 entries; more than 4 stored entries would throw.
+        // Blocker counts are widened to one entry per blocker type; more stored entries would throw.
         if (level.blockers != null)
         {
             for (int i = 0, len = level.blockers.Length; i < len; ++i)
@@ -173,17 +173,17 @@ public class PlayReadyPopupHandler : MonoBehaviour, IPopupWnd
         level.blockers = levelBlockerCount;
 
         // IseffectAbsorber를 가지고 있던 레벨들 변경 
-        ImpressionInfo[] impressionInfos = new ImpressionInfo[4];
+        ImpressionInfo[] impressionInfos = new ImpressionInfo[(int)BLOCKER_TYPE.END];
 
         // Every slot gets a fresh ImpressionInfo so slots beyond the stored array are never null.
-        for (int i = 0, len = 4; i < len; ++i)
+        for (int i = 0, len = (int)BLOCKER_TYPE.END; i < len; ++i)
         {
             impressionInfos[i] = new ImpressionInfo();
         }
 
         if (level.blockerInfos != null)
         {
-            for (int i = 0, len = 4; i < len; ++i)
+            for (int i = 0, len = (int)BLOCKER_TYPE.END; i < len; ++i)
             {
                 if (i < level.blockerInfos.Length)
                 {
@@ -382,8 +382,8 @@ public class PlayReadyPopupHandler : MonoBehaviour, IPopupWnd
                     continue;
 
                 float scale = 0.85f;
-                // Special piece index 7 uses a smaller icon scale than the others.
-                if (i == 7)
+                // The rainbow piece uses a smaller icon scale than the others.
+                if (i == (int)SJ_COMBINE_TYPE.Rainbow)
                     scale = 0.7f;
 
                 SetMissionInfo(ref missionCount,

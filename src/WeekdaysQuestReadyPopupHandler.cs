@@ -95,7 +95,7 @@ public class WeekdaysQuestReadyPopupHandler : MonoBehaviour, IPopupWnd, IHandler
 
 		// arrange[Impression]
 		//---------------------------------------------------------------------
-		Data.ImpressionInfo[] impressionInfo = new Data.ImpressionInfo[4];
+		Data.ImpressionInfo[] impressionInfo = new Data.ImpressionInfo[(int)BLOCKER_TYPE.END];
 		for(int i = 0, max = (int)BLOCKER_TYPE.END; i < max; i++)
 			impressionInfo[i] = new Data.ImpressionInfo();
 
