@@ -80,7 +80,7 @@ public class EpisodeClearPopupHandler : MonoBehaviour, IPopupWnd
     private void ShowEffectCoinPop()
     {
         // The coin is granted and the episode marked rewarded only after the animation completes.
-        Sequence seq = new Sequence(new SequenceParms().OnComplete((Holoville.HOTween.Core.TweenDelegate.TweenCallback)(() => {
+        Sequence seq = new Sequence(new SequenceParms().OnComplete(() => {
             rewardCoin.gameObject.SetActive(false);
 
             BMSoundHelper.Play("coin2");
@@ -90,7 +90,7 @@ public class EpisodeClearPopupHandler : MonoBehaviour, IPopupWnd
             SetCurrentCoin();
             episode.record.GainedReward = true;
             episode.SaveContext();
-        })));
+        }));
 
         Vector3 coinPos = coin.transform.position;        
         coinPos.z -= 1;

@@ -7,7 +7,7 @@ public class ScoreProgress : MonoBehaviour {
     public tk2dSlicedSprite progressFg;
     public tk2dSprite[] stars;
     private bool[] isAchievedScores = new bool[3];
-    private float border = 0.33333334f;
+    private float border = 5f / 15f;
 
     void OnEnable() {
         JMFRelay.OnGameReady += OnGameReady;

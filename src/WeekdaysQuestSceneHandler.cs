@@ -53,8 +53,8 @@ public class WeekdaysQuestSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         var moveType = (string)param;
         MoveCharacter(moveType);
 
-        base.StopCoroutine("CoWeekdaysQuestTimer");
-        base.StartCoroutine("CoWeekdaysQuestTimer");
+        StopCoroutine("CoWeekdaysQuestTimer");
+        StartCoroutine("CoWeekdaysQuestTimer");
     }
     
     public void OnLeaveScene () {
@@ -62,7 +62,7 @@ public class WeekdaysQuestSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         
         if (seq != null)
             seq.Kill();
-        base.StopCoroutine("CoWeekdaysQuestTimer");
+        StopCoroutine("CoWeekdaysQuestTimer");
     }
     
     private void OnEscape () {

@@ -24,7 +24,7 @@ public class WordEffect : BMRecycler
         base.Reset();
         // Pooled instances come back after moving up to y 4.5, so their position and fades have to
         // be undone here.
-        base.transform.localPosition = Vector3.zero;
+        transform.localPosition = Vector3.zero;
         
         for (int i = 0, count = lollipopSprites.Length; i < count; i++) {
             lollipopSprites[i].color = Color.white;

@@ -186,13 +186,11 @@ public class WorldSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 		for (int i = 0, li = DataContainer<Data.Root>.Data.themes.Length; i < li; i++)
 		{
 			start = source;
-			source += System.Convert.ToInt32 (DataContainer<Data.Root>.Data.themes [i].levels.Length);
+			source += DataContainer<Data.Root>.Data.themes [i].levels.Length;
 			if(start < levelIndex && levelIndex <= source)
 			{
-				// level is read but not used; the returned height comes from the per-theme
-				// positions. Example: themes of 20 and 30 levels with levelIndex 25 give start 20,
-				// so position entry 4 of theme 1.
-				Data.Level level = DataContainer<Data.Root>.Data.themes [i].levels [source - start - 1];
+				// The height comes from the per-theme positions. Example: themes of 20 and 30 levels
+				// with levelIndex 25 give start 20, so position entry 4 of theme 1.
 				return themeItems[i].root.transform.localPosition.y + themeItems[i].root.levelPositions[levelIndex - start - 1].y;
 			}
 		}
@@ -1203,7 +1201,7 @@ public class WorldSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 			// Maps each level to a fraction of the theme's spline, first level at 0 and last at 1;
 			// with 20 levels the step is 1/19, so level 5 sits at about 0.263. A theme with a
 			// single level divides by zero here.
-			float levelRange = 1f / ((float)lvLength - 1f);
+			float levelRange = 1f / (lvLength - 1f);
 			int cnt = 0;
 			int epLength = theme.episodes.Length;
 			this.jewelBoxDic.Clear();
@@ -1223,7 +1221,7 @@ public class WorldSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
 					}
 
 					LevelItem levelItem = BMPool.GetItem<LevelItem>("Level", root.transform);
-					levelItem.splinePos = ((float)cnt * levelRange);
+					levelItem.splinePos = cnt * levelRange;
 					// cnt counts placed levels across all episodes of the theme, so levelPositions
 					// must hold at least as many entries as the theme has shown levels.
 					levelItem.transform.localPosition = this.root.levelPositions[cnt];
