@@ -107,8 +107,9 @@ public class PlayReadyPopupHandler : MonoBehaviour, IPopupWnd
 
         // 특수 조각 배열 초기화
         int[] levelSpecialPieces = level.specialPieces;
-        // Pads or truncates to one entry per special piece. For a collect-booster level the old values are copied;
-        // otherwise the read source is the new zeroed array, so every entry ends up 0.
+        // Pads or truncates to one entry per special piece. For a collect-booster level the old
+        // values are copied; otherwise the read source is the new zeroed array, so every entry
+        // ends up 0.
         level.specialPieces = new int[(int)SJ_COMBINE_TYPE.END];
         if (!level.isCollectBoosterGame)
         {
@@ -161,7 +162,8 @@ public class PlayReadyPopupHandler : MonoBehaviour, IPopupWnd
 
         int[] levelBlockerCount = new int[(int)BLOCKER_TYPE.END];
 
-        // Blocker counts are widened to one entry per blocker type; more stored entries would throw.
+        // Blocker counts are widened to one entry per blocker type; more stored entries would
+        // throw.
         if (level.blockers != null)
         {
             for (int i = 0, len = level.blockers.Length; i < len; ++i)
